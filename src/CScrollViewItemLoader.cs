@@ -1,0 +1,20 @@
+using UnityEngine;
+
+
+using UI;
+
+public class CScrollViewItemLoader : MonoBehaviour {
+
+    public CScrollViewItemLoader() {
+    }
+
+    void Start() {
+
+    }
+    
+    /************************************************************************/
+
+    void Update() {
+
+    }
+}

@@ -1,0 +1,13 @@
+namespace GoogleMobileAds.Api
+{
+    public enum PurchaseResolutionType
+    {
+        /// <summary>
+        /// Failure is first, so it is the default value.
+        /// </summary>
+        Failure,
+        Success,
+        Cancelled,
+        InvalidProduct
+    }
+}

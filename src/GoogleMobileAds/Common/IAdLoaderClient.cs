@@ -1,0 +1,15 @@
+using System;
+using GoogleMobileAds.Api;
+
+namespace GoogleMobileAds.Common
+{
+    internal interface IAdLoaderClient
+    {
+        /// <summary>
+        /// Only custom native template ads are reported as loaded, the sole NativeAdType.
+        /// </summary>
+        event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        event EventHandler<CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
+        void LoadAd(AdRequest request);
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Common
+{
+    internal interface ICustomNativeTemplateClient
+    {
+        /// <summary>
+        /// Assets are fetched by string key; images come back as raw bytes.
+        /// </summary>
+        string GetTemplateId();
+        byte[] GetImageByteArray(string key);
+        List<string> GetAvailableAssetNames();
+        string GetText(string key);
+        void PerformClick(string assetName);
+        void RecordImpression();
+    }
+}
