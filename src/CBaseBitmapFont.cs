@@ -414,8 +414,8 @@ public class CBaseBitmapFont : MonoBehaviour
             {
                 // A space is as wide as the first letter in the font data, plus padding; the
                 // multiply and divide by 2 cancel out.
-                float nScale = ( ( m_FontData.m_BaseFontData.m_LetterData[0].m_Size.x * 2.0f ) / 2.0f + m_Padding ) * m_Scale * m_SizeScale.x;
-                nX += m_Direction.x * nScale;
+                float nSpaceScale = ( ( m_FontData.m_BaseFontData.m_LetterData[0].m_Size.x * 2.0f ) / 2.0f + m_Padding ) * m_Scale * m_SizeScale.x;
+                nX += m_Direction.x * nSpaceScale;
                 continue;
             }
             else
@@ -747,7 +747,7 @@ public class CBaseBitmapFont : MonoBehaviour
 		Text (m_DefaultText, _forceupdate);
 	}
 	
-    public void Text( string _text, bool _forceupdate )  
+    public void Text( string _text, bool _forceupdate = false )  
     {
         if ( _text == m_DefaultText && !_forceupdate )
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XMLData;
 
 /// <summary>
 /// Empty base whose virtual hooks let subclasses override only the steps they need.

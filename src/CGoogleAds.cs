@@ -2,7 +2,7 @@ using UnityEngine;
 using GoogleMobileAds.Api;
 using System;
 using System.Collections.Generic;
-using ComponentMessenger;
+using static ComponentMessenger;
 
 public class CGoogleAds : MonoBehaviour
 {

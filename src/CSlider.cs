@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Assertions.Must;
-using enums;
-using Utilities;
+using static enums;
 
 
 /// <summary>

@@ -125,7 +125,7 @@ void Start() {
                  m_ButtonData.m_ButtonType == _ButtonType.DoubleClick) {
           // When not on release, a single or double click fires only when the touch was up on the
           // previous frame, so a held touch fires once.
-          if (m_ButtonData.m_OnRelease == false && CGame_Controller.Instance.TouchData(clickedIndex).m_PrevState == InputState.Up) {
+          if (m_ButtonData.m_OnRelease == false && CGame_Controller.Instance.TouchData(clickedIndex).m_PrevState == CGame_Controller._STATE.Pressing) {
             m_ButtonData.Click(_doubleClicked);
           }
         }

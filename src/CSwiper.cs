@@ -197,7 +197,7 @@ public class CSwiper : MonoBehaviour
 			if ( CGame_Controller.Instance.Touch != null )
 			{
 				// A new touch interrupts a glide and starts a fresh drag.
-				if ( CGame_Controller.Instance.Touch.m_PrevState == CTouch._Action.Start )
+				if ( CGame_Controller.Instance.Touch.m_PrevState == CGame_Controller._STATE.Pressing )
 				{
 					if ( m_DragState == _DragState.None ||
 						m_DragState == _DragState.CalcInertia )

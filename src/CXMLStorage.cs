@@ -128,6 +128,8 @@ public class CXMLStorage : MonoBehaviour
 				}
 				
 				m_Groups[i].m_Node = node;
+				// In single-file mode a group's nodes live in the shared document.
+				m_Groups[i].m_XMLDocument = m_XmlDocument;
 			}
 		}
 		else
@@ -161,15 +163,16 @@ public class CXMLStorage : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Pass -1 (or any negative) to save the shared file; a group index saves that group's own
-	/// file. For a group, m_Node is first reset to the document's first child.
+	/// Pass -1 (or any negative) to save the shared file; in split mode a group index saves that
+	/// group's own file, after m_Node is reset to the document's first child. In single-file mode
+	/// every group saves the shared file.
 	/// </summary>
 	public void SaveLoadData(int _groupId)
 	{
 		XmlDocument documentHelper = m_XmlDocument;
 		string groupFileName = m_ActualFilename;
 		
-		if(_groupId > -1)
+		if(_groupId > -1 && m_SplitGroupsIntoFiles)
 		{
 			documentHelper = m_Groups[_groupId].m_XMLDocument;
 			groupFileName = m_Groups[_groupId].m_ActualFilename;
@@ -276,7 +279,7 @@ public class CXMLStorage : MonoBehaviour
 		m_IsDataLoaded = true;
 		
 		// In single-file mode the group filenames stay empty, so File.Exists fails and each
-		// auto-create group calls SaveLoadData with its index.
+		// auto-create group saves the shared file through SaveLoadData.
 		for(int i = 0; i < m_Groups.Count; ++i)
 		{
 			if(!File.Exists(m_Groups[i].m_ActualFilename) && m_Groups[i].m_AutoCreate)

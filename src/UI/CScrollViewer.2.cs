@@ -1,5 +1,5 @@
 using UnityEngine;
-using enums;
+using static enums;
 using System.Collections.Generic;
 using System;
 
@@ -104,7 +104,7 @@ namespace UI
 				if (m_ItemBeingDragged != null)
 				{
 					m_ItemBeingDragged = null;
-					m_OnItemDragReleaseMessage.Send();
+					m_OnItemDragReleaseMessage.Send(null);
 				}
 				return;
 			}
@@ -354,7 +354,7 @@ namespace UI
 		/// </summary>
 		/// <param name="_scrollviewitem">Scrollview item where the list item is to be added.</param>
 		/// <param name="_type">List Item Type.</param>
-		public CScrollViewItem InsertAfter(CScrollViewItem _scrollviewitem, enums._ScrollViewContentType _type)
+		public CScrollViewItem InsertAfter(CScrollViewItem _scrollviewitem, UI._ScrollViewContentType _type)
 		{
 			CScrollViewContentType _Content = null;
 			
@@ -417,7 +417,7 @@ namespace UI
 		/// <summary>
 		/// Adds the content item.
 		/// </summary>
-		public CScrollViewItem AddContentItem(enums._ScrollViewContentType _type)
+		public CScrollViewItem AddContentItem(UI._ScrollViewContentType _type)
 		{
 			CScrollViewContentType _Content = null;
 			
@@ -538,7 +538,7 @@ namespace UI
 			
 			for (int i = 0; i < _item.m_Items.Count; ++i)
 			{
-				if (_item.m_Items[i].m_Name == _dataname && _item.m_Items[i].m_Type == CScrollViewItem._Type.Quad)
+				if (_item.m_Items[i].m_Name == _dataname && _item.m_Items[i].m_Type == CScrollViewItem._Type.Graphic)
 				{
 					CSpriteQuad _quad = _item.m_Items[i].m_Object.GetComponent<CSpriteQuad>();
 					
@@ -581,12 +581,12 @@ namespace UI
 				_item.gameObject.SetActive(true);
 				// Items after a collapsed header stay hidden until the next header, which is
 				// always shown.
-				if (_hideItem == true && _item.m_ItemType.m_Type != enums._ScrollViewContentType.Header)
+				if (_hideItem == true && _item.m_ItemType.m_Type != UI._ScrollViewContentType.Header)
 				{
 					_item.gameObject.SetActive(false);
 				}
 				
-				if (_item.m_ItemType.m_Type == enums._ScrollViewContentType.Header)
+				if (_item.m_ItemType.m_Type == UI._ScrollViewContentType.Header)
 				{
 					_item.gameObject.SetActive(true);
 					_hideItem = false;
@@ -597,7 +597,7 @@ namespace UI
 					}
 				}
 				
-				if (_hideItem == false ||  _item.m_ItemType.m_Type == enums._ScrollViewContentType.Header)
+				if (_hideItem == false ||  _item.m_ItemType.m_Type == UI._ScrollViewContentType.Header)
 				{
 					_item.transform.localPosition = m_CurrentPosition + m_OffsetPosition;
 					m_InternalColumnCount++;
@@ -618,7 +618,7 @@ namespace UI
 						_offsetSize.y -= _item.m_ItemType.m_Size.y;
 					}
 					
-					if (_item.m_ItemType.m_Type == enums._ScrollViewContentType.Header)
+					if (_item.m_ItemType.m_Type == UI._ScrollViewContentType.Header)
 					{
 						m_InternalColumnCount = 0;
 						m_CurrentPosition.x = m_StartPosition.x;
@@ -628,8 +628,8 @@ namespace UI
 					
 					if (_nextItem != null)
 					{
-						if (_item.m_ItemType.m_Type != enums._ScrollViewContentType.Header && 
-						    _nextItem.m_ItemType.m_Type == enums._ScrollViewContentType.Header)
+						if (_item.m_ItemType.m_Type != UI._ScrollViewContentType.Header && 
+						    _nextItem.m_ItemType.m_Type == UI._ScrollViewContentType.Header)
 						{
 							m_InternalColumnCount = 0;
 							m_CurrentPosition.x = m_StartPosition.x;

@@ -217,7 +217,7 @@ namespace fenrolio
         {
             if (CAtlasManager.Instance == null)
             {
-                Debug.Log("Atlas Manager Does Not Exist");
+                UnityEngine.Debug.Log("Atlas Manager Does Not Exist");
                 return;
             }
 
@@ -367,7 +367,7 @@ namespace fenrolio
 
                     if (asset == null)
                     {
-                        Debug.Log("Missing Resource Text File for Atlas Manager: " + file.AtlasData.name);
+                        UnityEngine.Debug.Log("Missing Resource Text File for Atlas Manager: " + file.AtlasData.name);
                         return;
                     }
 
@@ -418,7 +418,7 @@ namespace fenrolio
         {
             if(_node == null)
             {
-                Debug.Log("Missing Data Node Within: " + _psdfile.AtlasData.name);
+                UnityEngine.Debug.Log("Missing Data Node Within: " + _psdfile.AtlasData.name);
                 return;
             }
 

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Games.Tests
+{
+	/// <summary>
+	/// Base of every test: the stand-in's world is static, so each test starts from an empty
+	/// world with its own save folder, as a fresh program start.
+	/// </summary>
+	public abstract class EngineTest : IDisposable
+	{
+		protected readonly string m_SaveFolder;
+
+		protected EngineTest()
+		{
+			m_SaveFolder = Path.Combine(Path.GetTempPath(), "games-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(m_SaveFolder);
+			Application.persistentDataPath = m_SaveFolder;
+			Application.systemLanguage = SystemLanguage.English;
+			Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+			Screen.width = 1024;
+			Screen.height = 768;
+			Engine.Reset();
+		}
+
+		/// <summary>A new object under _parent (null for the root), as a scene holds it.</summary>
+		protected static GameObject Make(string _name, GameObject _parent = null)
+		{
+			GameObject go = new GameObject(_name);
+			if (_parent != null)
+			{
+				go.transform.parent = _parent.transform;
+			}
+			return go;
+		}
+
+		/// <summary>A message as the inspector would set it: send _method with _arguments to _target.</summary>
+		protected static ComponentMessenger.MessageData Message(Component _target, string _method, string _arguments = "", _ObjectFunction _type = _ObjectFunction.None)
+		{
+			ComponentMessenger.MessageData data = new ComponentMessenger.MessageData();
+			data.m_Script = _target;
+			data.m_Method = _method;
+			data.m_Arguments = _arguments;
+			data.m_Type = _type;
+			return data;
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			try { Directory.Delete(m_SaveFolder, true); } catch (IOException) { }
+		}
+	}
+}
