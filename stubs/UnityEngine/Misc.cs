@@ -89,27 +89,28 @@ namespace UnityEngine
 		public static void UnloadUnusedAssets() { }
 	}
 
-	/// <summary>Strings and ints kept in memory, written to a file under persistentDataPath on Save.</summary>
+	/// <summary>Strings and ints kept in memory, written to a file under persistentDataPath on Save.
+	/// Each key keeps its type: a string read of an int key gives the default, and the other way round.</summary>
 	public static class PlayerPrefs
 	{
-		private static readonly Dictionary<string, string> s_Values = new Dictionary<string, string>();
+		private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
 		private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
 
 		public static bool HasKey(string _key) { return s_Values.ContainsKey(_key); }
 		public static string GetString(string _key) { return GetString(_key, string.Empty); }
-		public static string GetString(string _key, string _default) { string v; return s_Values.TryGetValue(_key, out v) ? v : _default; }
+		public static string GetString(string _key, string _default) { object v; return s_Values.TryGetValue(_key, out v) && v is string s ? s : _default; }
 		public static void SetString(string _key, string _value) { s_Values[_key] = _value ?? string.Empty; }
 		public static int GetInt(string _key) { return GetInt(_key, 0); }
-		public static int GetInt(string _key, int _default) { int i; return s_Values.TryGetValue(_key, out string v) && int.TryParse(v, out i) ? i : _default; }
-		public static void SetInt(string _key, int _value) { s_Values[_key] = _value.ToString(); }
+		public static int GetInt(string _key, int _default) { object v; return s_Values.TryGetValue(_key, out v) && v is int i ? i : _default; }
+		public static void SetInt(string _key, int _value) { s_Values[_key] = _value; }
 		public static void DeleteKey(string _key) { s_Values.Remove(_key); }
 		public static void DeleteAll() { s_Values.Clear(); }
 
-		/// <summary>Writes every key to the file, one escaped key and value a line.</summary>
+		/// <summary>Writes every key to the file, one line each: s or i, the escaped key, the escaped value.</summary>
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllLines(FilePath, s_Values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
+			File.WriteAllLines(FilePath, s_Values.Select(p => (p.Value is int ? "i " : "s ") + Uri.EscapeDataString(p.Key) + " " + Uri.EscapeDataString(p.Value.ToString())));
 		}
 
 		/// <summary>Reads the saved file back, as at program start.</summary>
@@ -119,8 +120,10 @@ namespace UnityEngine
 			if (!File.Exists(FilePath)) return;
 			foreach (string line in File.ReadAllLines(FilePath))
 			{
-				int eq = line.IndexOf('=');
-				if (eq > 0) s_Values[Uri.UnescapeDataString(line.Substring(0, eq))] = Uri.UnescapeDataString(line.Substring(eq + 1));
+				string[] parts = line.Split(' ');
+				if (parts.Length != 3) continue;
+				string value = Uri.UnescapeDataString(parts[2]);
+				s_Values[Uri.UnescapeDataString(parts[1])] = parts[0] == "i" ? (object)int.Parse(value) : value;
 			}
 		}
 
