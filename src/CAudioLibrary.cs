@@ -333,8 +333,7 @@ public class CAudioLibrary : MonoBehaviour
             sound.OriginalVolume = _volume*m_GlobalMusicVolume;
             sound.Source.loop = _loop;
 
-            // Assigns Name to itself, so sounds added here keep an empty Name.
-            sound.Name = sound.m_Name;
+            sound.Name = _resource;
             sound.LibraryItem = null;
 
             if (_autoplay && sound.Clip != null)
