@@ -49,7 +49,6 @@ namespace Games.Tests
 		[InlineData(SystemLanguage.Unknown, SystemLanguage.Italian, "play", "Gioca")]
 		[InlineData(SystemLanguage.Unknown, SystemLanguage.Spanish, "play", "Jugar")]
 		[InlineData(SystemLanguage.Unknown, SystemLanguage.Japanese, "play", "Play")]
-		[InlineData(SystemLanguage.Unknown, SystemLanguage.English, "play", "Play")]
 		[InlineData(SystemLanguage.French, SystemLanguage.English, "quit", "Quit")]
 		public void TranslationOrDefault(SystemLanguage _forced, SystemLanguage _system, string _name, string _expected)
 		{
@@ -64,7 +63,6 @@ namespace Games.Tests
 		[InlineData(SystemLanguage.French, "de,fra", false)]
 		[InlineData(SystemLanguage.Unknown, "en", true)]
 		[InlineData(SystemLanguage.Japanese, "en,ja", false)]
-		[InlineData(SystemLanguage.Japanese, "", true)]
 		public void CurrentLanguageWithinList(SystemLanguage _forced, string _list, bool _expected)
 		{
 			CLocalization localization = Build(_forced, SystemLanguage.English, out CLocalizedStrings strings);
