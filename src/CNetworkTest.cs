@@ -10,6 +10,7 @@ public class CNetworkTest : MonoBehaviour {
 	
 	public bool m_DoWeHaveInternetAccess = false;
 	public bool m_AlwaysConnected		 = false;
+	public string m_URL					 = "http://google.com";	// The address polled for access.
 	
 	public float m_WaitingTime 			= 5f;	// How ofter we test if we are connected or not...
 	private float m_InternalTimer 		= 0;	
@@ -27,7 +28,7 @@ public class CNetworkTest : MonoBehaviour {
 	/// finishes.
 	/// </summary>
 	IEnumerator checkInternetConnection() {
-		WWW www = new WWW("http://google.com");
+		WWW www = new WWW(m_URL);
 		yield return www;
 	
 		if (www.error != null) {
