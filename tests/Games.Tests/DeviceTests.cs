@@ -135,40 +135,32 @@ namespace Games.Tests
 			}, Engine.DeviceCalls.Where(c => c.StartsWith("android.content.Intent.putExtra")));
 		}
 
-		/// <summary>A one-answer-per-connection HTTP server on 127.0.0.1; counts the requests it answers.</summary>
+		/// <summary>An HTTP server on 127.0.0.1 answering each connection "ok"; counts the requests.</summary>
 		private sealed class LocalServer : IDisposable
 		{
 			private readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
 			public int m_Requests;
 			public string Url { get { return "http://127.0.0.1:" + ((IPEndPoint)m_Listener.LocalEndpoint).Port + "/"; } }
-
-			public LocalServer()
-			{
-				m_Listener.Start();
-				Task.Run(Serve);
-			}
+			public LocalServer() { m_Listener.Start(); Task.Run(Serve); }
+			public void Dispose() { m_Listener.Stop(); }
 
 			private async Task Serve()
 			{
+				byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
 				try
 				{
 					while (true)
 					{
 						using (TcpClient client = await m_Listener.AcceptTcpClientAsync())
-						using (NetworkStream stream = client.GetStream())
 						{
-							byte[] buffer = new byte[4096];
-							await stream.ReadAtLeastAsync(buffer, 1, false);
+							await client.GetStream().ReadAtLeastAsync(new byte[4096], 1, false);
 							Interlocked.Increment(ref m_Requests);
-							byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
-							await stream.WriteAsync(answer, 0, answer.Length);
+							await client.GetStream().WriteAsync(answer, 0, answer.Length);
 						}
 					}
 				}
 				catch (Exception) { }
 			}
-
-			public void Dispose() { m_Listener.Stop(); }
 		}
 
 		private static CNetworkTest MakeNetworkTest(string _url, bool _alwaysConnected)
