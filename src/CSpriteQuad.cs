@@ -390,9 +390,7 @@ void Start() {
           break;
 
         case enums._ORIGIN.BottomCenter:
-          _position.x = m_Transforms.m_OffsetPosition.x;
           _position.y = -Game.Instance.m_UIData.m_OrthographicSize;
-          // The offset x is added twice here (assignment then sum), and y once.
           _position += m_Transforms.m_OffsetPosition;
           break;
 

@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using fenrolio;
+using UnityEngine;
+using Xunit;
+
+namespace Games.Tests
+{
+	/// <summary>
+	/// A 2D scene as Unity would load it: an inactive root holding an orthographic camera, the
+	/// controller (made before Game, so input is read before clicks), Game with its click list and
+	/// the atlas manager, whose test atlas the host loads as the editor would.
+	/// </summary>
+	public abstract class SceneTest : EngineTest
+	{
+		protected readonly GameObject m_Root;
+		protected readonly Camera m_Camera;
+		protected readonly CGame_Controller m_Controller;
+		protected readonly Game m_Game;
+		protected readonly CGenericClickList m_ClickList;
+		protected readonly CAtlasManager m_Atlas;
+
+		protected SceneTest()
+		{
+			Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Data", "Sprites");
+			m_Root = Make("Root");
+			m_Root.SetActive(false);
+			m_Camera = Make("Camera2D", m_Root).AddComponent<Camera>();
+			m_Camera.orthographic = true;
+			m_Camera.transform.position = new Vector3(0, 0, -10);
+			m_Controller = Make("Controller", m_Root).AddComponent<CGame_Controller>();
+			m_ClickList = Make("ClickList", m_Root).AddComponent<CGenericClickList>();
+			m_Game = Make("Game", m_Root).AddComponent<Game>();
+			m_Game.m_Camera2DComponent = m_Camera;
+			m_Game.m_UIData.m_DesignedScreenWidth = 1024;
+			m_Game.m_UIData.m_DesignedScreenHeight = 768;
+			m_Game.m_GlobalClickList = m_ClickList;
+			m_Atlas = Make("Atlas", m_Root).AddComponent<CAtlasManager>();
+			m_Atlas.AddSheetData((TextAsset)Resources.Load("atlas"), string.Empty);
+			m_Atlas.LoadAtlasData();
+		}
+
+		/// <summary>A sprite of an atlas image, built as the editor builds it when the image is chosen.</summary>
+		protected CSpriteQuad Sprite(string _name, string _image, Vector3 _position)
+		{
+			GameObject go = Make(_name, m_Root);
+			go.transform.position = _position;
+			CSpriteQuad quad = go.AddComponent<CSpriteQuad>();
+			quad.m_Misc.m_Filename = _image;
+			quad.Generate();
+			return quad;
+		}
+
+		/// <summary>Activates the scene and runs the given number of frames.</summary>
+		protected void Play(int _frames = 1)
+		{
+			m_Root.SetActive(true);
+			Engine.Frames(_frames);
+		}
+
+		protected static Bounds BoundsOf(CSpriteQuad _quad)
+		{
+			return _quad.m_ActualGameObject.GetComponent<Renderer>().bounds;
+		}
+	}
+
+	public class SpriteTests : SceneTest
+	{
+		private static Vector2[] UVs(CSpriteQuad _quad)
+		{
+			return _quad.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.uv;
+		}
+
+		private static void Near(float _expected, float _actual)
+		{
+			Assert.Equal(_expected, _actual, 3);
+		}
+
+		[Fact]
+		public void SpriteBuildsFromAtlasImageAndSwapsIt()
+		{
+			CSpriteQuad btn = Sprite("Btn", "BTN", new Vector3(100, 50, 0));
+			Play(10);
+
+			Bounds b = BoundsOf(btn);
+			Assert.Equal(new Vector3(100, 50, 0), b.center);
+			Assert.Equal(new Vector3(64, 32, 0), b.size);
+			// Atlas UV (0,0,0.25,0.125) with V flipped: top-left of the quad at V 1, bottom-right at 0.875.
+			Assert.Equal(new Vector2(0, 1), UVs(btn)[0]);
+			Assert.Equal(new Vector2(0.25f, 0.875f), UVs(btn)[2]);
+			Texture sheet = btn.m_ActualGameObject.GetComponent<Renderer>().sharedMaterial.mainTexture;
+			Assert.Equal(256, sheet.width);
+
+			Message(btn, "UpdateResource", "ui/ball_red.png").Send(null);
+			Assert.Equal(new Vector3(30, 30, 0), BoundsOf(btn).size);
+			Near(0.25f, UVs(btn)[0].x);
+			Message(btn, "UpdateResource", "missing.png").Send(null);
+			Assert.Equal(new Vector3(30, 30, 0), BoundsOf(btn).size);
+			Assert.Equal("ui/ball_red.png", btn.m_Misc.m_Filename);
+		}
+
+		[Fact]
+		public void AtlasLoadsSheetsAndImagesAndFindsThem()
+		{
+			m_Atlas.LoadAtlasData();
+			Assert.Equal(3, m_Atlas.m_ImageData.Count);
+			Assert.Equal(3, m_Atlas.m_AtlasData[0].m_TotalImages);
+			Assert.Equal("Sheet_1", m_Atlas.m_MaterialData[0].m_Material.name);
+			Assert.Equal(256, m_Atlas.m_MaterialData[0].m_Texture.width);
+
+			CImageData btn = m_Atlas.Get("Btn.PNG", false);
+			Assert.Equal("btn.png", btn.m_Filename);
+			Assert.Equal(new Vector4(0, 0.875f, 0.25f, 1), btn.m_MetaData.m_UV);
+			Assert.Same(m_Atlas.m_MaterialData[0], btn.m_SheetData);
+			Assert.Null(m_Atlas.Get("ball_red.png", false));
+			Assert.Equal("ui/ball_red.png", m_Atlas.Get("ball_red", true).m_Filename);
+			Assert.True(m_Atlas.DoesImageExist("TALL.png"));
+			Assert.False(m_Atlas.DoesImageExist("tall"));
+			Assert.Equal(2, m_Atlas.GetImageIDFromFilename("tall.png"));
+			Assert.Equal(-1, m_Atlas.GetImageIDFromFilename("tal.png"));
+			Assert.Same(btn, m_Atlas.GetImageDataFromID(0));
+			Assert.Equal(0, m_Atlas.GetMaterialIDFromImageMaterial(btn.m_SheetData.m_Material));
+			Assert.Equal("ui/ball_red.png", m_Atlas.FindImageViaSheetPosition(new Vector2(94, 30), 0).m_Filename);
+			Assert.Null(m_Atlas.FindImageViaSheetPosition(new Vector2(200, 200), 0));
+		}
+
+		[Theory]
+		[InlineData(enums._ORIGIN.TopLeft, enums._ORIGIN.TopLeft, -512 + 32, 384 - 16)]
+		[InlineData(enums._ORIGIN.BottomRight, enums._ORIGIN.Center, 512, -384)]
+		[InlineData(enums._ORIGIN.TopCenter, enums._ORIGIN.TopCenter, 0, 384 - 16)]
+		[InlineData(enums._ORIGIN.BottomCenter, enums._ORIGIN.BottomCenter, 0, -384 + 16)]
+		[InlineData(enums._ORIGIN.WorldSpace, enums._ORIGIN.BottomLeft, 100 + 32, 50 + 16)]
+		public void AnchorAndOriginPlaceTheQuad(enums._ORIGIN _anchor, enums._ORIGIN _origin, float _x, float _y)
+		{
+			CSpriteQuad btn = Sprite("Btn", "btn", new Vector3(100, 50, 0));
+			btn.m_Anchor = _anchor;
+			btn.m_Origin = _origin;
+			Play();
+			Assert.Equal(new Vector3(_x, _y, 0), BoundsOf(btn).center);
+		}
+
+		[Fact]
+		public void AnchorOffsetMovesTheQuadOnce()
+		{
+			CSpriteQuad btn = Sprite("Btn", "btn", Vector3.zero);
+			btn.m_Anchor = enums._ORIGIN.BottomCenter;
+			btn.m_Transforms.m_OffsetPosition = new Vector3(10, 20, 0);
+			Play();
+			Assert.Equal(new Vector3(10, -384 + 20, 0), BoundsOf(btn).center);
+		}
+	}
+}
