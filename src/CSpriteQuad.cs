@@ -71,8 +71,10 @@ void Start() {
   /// </summary>
   public void Show(string _arguments) {
     if (_arguments == "show") {
+      m_EnableRendering = true;
       m_InternalQuadData.Show();
     } else if (_arguments == "hide") {
+      m_EnableRendering = false;
       m_InternalQuadData.Hide();
     }
   }

@@ -58,6 +58,12 @@ namespace Games.Tests
 			Engine.Frames(_frames);
 		}
 
+		protected static void Near(Vector3 _expected, Vector3 _actual)
+		{
+			Vector3 d = _expected - _actual;
+			Assert.True(Math.Abs(d.x) + Math.Abs(d.y) + Math.Abs(d.z) < 0.001f, "expected " + _expected + ", got " + _actual);
+		}
+
 		protected static Bounds BoundsOf(CSpriteQuad _quad)
 		{
 			return _quad.m_ActualGameObject.GetComponent<Renderer>().bounds;
@@ -147,6 +153,58 @@ namespace Games.Tests
 			btn.m_Transforms.m_OffsetPosition = new Vector3(10, 20, 0);
 			Play();
 			Assert.Equal(new Vector3(10, -384 + 20, 0), BoundsOf(btn).center);
+		}
+
+		[Fact]
+		public void InspectorValuesShapeTheQuad()
+		{
+			CSpriteQuad btn = Sprite("Btn", "btn", Vector3.zero);
+			btn.m_Transforms.m_Rotation = 90;
+			btn.m_Transforms.m_ScaleOverride = 2;
+			btn.m_Transforms.m_AddToSize = new Vector2(0, 8);
+			btn.m_ColourAndMaterial.m_Colour = new Color(1, 0, 0, 0.8f);
+			btn.m_ColourAndMaterial.m_MaxAlpha = 0.5f;
+			CSpriteQuad tall = Sprite("Tall", "tall.png", Vector3.zero);
+			tall.m_UVSettings.m_Override = new Vector4(0, 0, 1, 1);
+			tall.m_UVSettings.m_Padding = new Vector4(0.1f, 0.2f, 0.3f, 0.4f);
+			Play(6);
+
+			// (64, 32 + 8) * 2, turned a quarter.
+			Near(new Vector3(80, 128, 0), BoundsOf(btn).size);
+			Color colour = btn.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.colors[0];
+			Assert.Equal(new Color(1, 0, 0, 0.5f), colour);
+			Message(btn, "SetAlpha", "0.25").Send(null);
+			Assert.Equal(0.25f, btn.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.colors[3].a);
+
+			// Packed at 90 degrees: trim 16x48 shows as 48x16.
+			Assert.Equal(new Vector3(48, 16, 0), BoundsOf(tall).size);
+			// The override (0,0,1,1) gives V 0 at the top and -1 at the bottom; padding insets left, bottom, right, top.
+			Vector2[] uv = UVs(tall);
+			Near(0.1f, uv[0].x);
+			Near(0.2f, uv[3].y + 1);
+			Near(0.7f, uv[1].x);
+			Near(-0.4f, uv[0].y);
+		}
+
+		[Fact]
+		public void ShowHideAndRefreshRebuild()
+		{
+			CSpriteQuad btn = Sprite("Btn", "btn", Vector3.zero);
+			Play(6);
+			Message(btn, "Show", "hide").Send(null);
+			Engine.Frame();
+			Assert.False(btn.m_ActualGameObject.activeSelf);
+			Message(btn, "Show", "show").Send(null);
+			Engine.Frame();
+			Assert.True(btn.m_ActualGameObject.activeSelf);
+
+			GameObject old = btn.m_ActualGameObject;
+			btn.m_Misc.m_Filename = "tall";
+			btn.m_Transforms.m_ScaleOverride = 0.5f;
+			m_Atlas.RefreshGameObjects();
+			Assert.True(old == null);
+			Assert.Equal(new Vector3(24, 8, 0), BoundsOf(btn).size);
+			Assert.Single(btn.GetComponentsInChildren<MeshRenderer>());
 		}
 	}
 }
