@@ -446,11 +446,13 @@ public class Game : MonoBehaviour
 								}                   		
 							}
 							// We need to check if we've hit a wall, and this collider is different from the last
-							if( Physics.Raycast( ray, out hit, 1000.0f, 256 ) )
+							RaycastHit wallhit;
+							if( Physics.Raycast( ray, out wallhit, 1000.0f, 256 ) )
 							{                   
-								if( hit.collider != null )
+								if( wallhit.collider != null )
 								{
 									isHit	= true;
+									hit		= wallhit;
 									m_LastCollisionPoint = hit.point;
 								}                   		
 							}
