@@ -335,11 +335,6 @@ public class CBaseBitmapFont : MonoBehaviour
 					if (i>=m_ColourChangePositionIDs[j].m_CalculatedStart)
 					{
 						m_InternalQuadData.UpdateQuadColour(i,m_ColourChangePositionIDs[j].m_Colour);
-						// m_Colour is overwritten with the tag colour (alpha kept), so the base
-						// colour drifts to the last tag after a rebuild.
-						m_Colour.r = m_ColourChangePositionIDs[j].m_Colour.r;
-						m_Colour.g = m_ColourChangePositionIDs[j].m_Colour.g;
-						m_Colour.b = m_ColourChangePositionIDs[j].m_Colour.b;
 					}
 				}                
             }			
@@ -820,7 +815,7 @@ public class CBaseBitmapFont : MonoBehaviour
 			// Each start is shifted back by the total length of the tags before it to index the
 			// stripped text.
 			m_ColourChangePositionIDs[i].m_CalculatedStart = m_ColourChangePositionIDs[i].m_EndID - m_ColourChangePositionIDs[i].m_Length - lAmSubtracted;
-			lAmSubtracted+=m_ColourChangePositionIDs[i].m_Length;
+			lAmSubtracted+=m_ColourChangePositionIDs[i].m_Length-1;
 		}
 	}
 
