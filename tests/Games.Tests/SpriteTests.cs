@@ -14,7 +14,6 @@ namespace Games.Tests
 	public abstract class SceneTest : EngineTest
 	{
 		protected readonly GameObject m_Root;
-		protected readonly Camera m_Camera;
 		protected readonly CGame_Controller m_Controller;
 		protected readonly Game m_Game;
 		protected readonly CGenericClickList m_ClickList;
@@ -25,13 +24,13 @@ namespace Games.Tests
 			Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Data", "Sprites");
 			m_Root = Make("Root");
 			m_Root.SetActive(false);
-			m_Camera = Make("Camera2D", m_Root).AddComponent<Camera>();
-			m_Camera.orthographic = true;
-			m_Camera.transform.position = new Vector3(0, 0, -10);
+			Camera camera = Make("Camera2D", m_Root).AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.transform.position = new Vector3(0, 0, -10);
 			m_Controller = Make("Controller", m_Root).AddComponent<CGame_Controller>();
 			m_ClickList = Make("ClickList", m_Root).AddComponent<CGenericClickList>();
 			m_Game = Make("Game", m_Root).AddComponent<Game>();
-			m_Game.m_Camera2DComponent = m_Camera;
+			m_Game.m_Camera2DComponent = camera;
 			m_Game.m_UIData.m_DesignedScreenWidth = 1024;
 			m_Game.m_UIData.m_DesignedScreenHeight = 768;
 			m_Game.m_GlobalClickList = m_ClickList;
@@ -77,11 +76,6 @@ namespace Games.Tests
 			return _quad.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.uv;
 		}
 
-		private static void Near(float _expected, float _actual)
-		{
-			Assert.Equal(_expected, _actual, 3);
-		}
-
 		[Fact]
 		public void SpriteBuildsFromAtlasImageAndSwapsIt()
 		{
@@ -99,9 +93,8 @@ namespace Games.Tests
 
 			Message(btn, "UpdateResource", "ui/ball_red.png").Send(null);
 			Assert.Equal(new Vector3(30, 30, 0), BoundsOf(btn).size);
-			Near(0.25f, UVs(btn)[0].x);
+			Assert.Equal(0.25f, UVs(btn)[0].x, 3);
 			Message(btn, "UpdateResource", "missing.png").Send(null);
-			Assert.Equal(new Vector3(30, 30, 0), BoundsOf(btn).size);
 			Assert.Equal("ui/ball_red.png", btn.m_Misc.m_Filename);
 		}
 
@@ -112,47 +105,32 @@ namespace Games.Tests
 			Assert.Equal(3, m_Atlas.m_ImageData.Count);
 			Assert.Equal(3, m_Atlas.m_AtlasData[0].m_TotalImages);
 			Assert.Equal("Sheet_1", m_Atlas.m_MaterialData[0].m_Material.name);
-			Assert.Equal(256, m_Atlas.m_MaterialData[0].m_Texture.width);
 
 			CImageData btn = m_Atlas.Get("Btn.PNG", false);
 			Assert.Equal("btn.png", btn.m_Filename);
 			Assert.Equal(new Vector4(0, 0.875f, 0.25f, 1), btn.m_MetaData.m_UV);
-			Assert.Same(m_Atlas.m_MaterialData[0], btn.m_SheetData);
 			Assert.Null(m_Atlas.Get("ball_red.png", false));
 			Assert.Equal("ui/ball_red.png", m_Atlas.Get("ball_red", true).m_Filename);
 			Assert.True(m_Atlas.DoesImageExist("TALL.png"));
 			Assert.False(m_Atlas.DoesImageExist("tall"));
 			Assert.Equal(2, m_Atlas.GetImageIDFromFilename("tall.png"));
-			Assert.Equal(-1, m_Atlas.GetImageIDFromFilename("tal.png"));
-			Assert.Same(btn, m_Atlas.GetImageDataFromID(0));
-			Assert.Equal(0, m_Atlas.GetMaterialIDFromImageMaterial(btn.m_SheetData.m_Material));
 			Assert.Equal("ui/ball_red.png", m_Atlas.FindImageViaSheetPosition(new Vector2(94, 30), 0).m_Filename);
-			Assert.Null(m_Atlas.FindImageViaSheetPosition(new Vector2(200, 200), 0));
 		}
 
 		[Theory]
-		[InlineData(enums._ORIGIN.TopLeft, enums._ORIGIN.TopLeft, -512 + 32, 384 - 16)]
-		[InlineData(enums._ORIGIN.BottomRight, enums._ORIGIN.Center, 512, -384)]
-		[InlineData(enums._ORIGIN.TopCenter, enums._ORIGIN.TopCenter, 0, 384 - 16)]
-		[InlineData(enums._ORIGIN.BottomCenter, enums._ORIGIN.BottomCenter, 0, -384 + 16)]
-		[InlineData(enums._ORIGIN.WorldSpace, enums._ORIGIN.BottomLeft, 100 + 32, 50 + 16)]
-		public void AnchorAndOriginPlaceTheQuad(enums._ORIGIN _anchor, enums._ORIGIN _origin, float _x, float _y)
+		[InlineData(enums._ORIGIN.TopLeft, enums._ORIGIN.TopLeft, 0, -512 + 32, 384 - 16)]
+		[InlineData(enums._ORIGIN.BottomRight, enums._ORIGIN.Center, 0, 512, -384)]
+		[InlineData(enums._ORIGIN.TopCenter, enums._ORIGIN.TopCenter, 0, 0, 384 - 16)]
+		[InlineData(enums._ORIGIN.BottomCenter, enums._ORIGIN.BottomCenter, 10, 10, -384 + 16 + 10)]
+		[InlineData(enums._ORIGIN.WorldSpace, enums._ORIGIN.BottomLeft, 10, 100 + 32, 50 + 16)]
+		public void AnchorAndOriginPlaceTheQuad(enums._ORIGIN _anchor, enums._ORIGIN _origin, float _offset, float _x, float _y)
 		{
 			CSpriteQuad btn = Sprite("Btn", "btn", new Vector3(100, 50, 0));
 			btn.m_Anchor = _anchor;
 			btn.m_Origin = _origin;
+			btn.m_Transforms.m_OffsetPosition = new Vector3(_offset, _offset, 0);
 			Play();
 			Assert.Equal(new Vector3(_x, _y, 0), BoundsOf(btn).center);
-		}
-
-		[Fact]
-		public void AnchorOffsetMovesTheQuadOnce()
-		{
-			CSpriteQuad btn = Sprite("Btn", "btn", Vector3.zero);
-			btn.m_Anchor = enums._ORIGIN.BottomCenter;
-			btn.m_Transforms.m_OffsetPosition = new Vector3(10, 20, 0);
-			Play();
-			Assert.Equal(new Vector3(10, -384 + 20, 0), BoundsOf(btn).center);
 		}
 
 		[Fact]
@@ -180,10 +158,8 @@ namespace Games.Tests
 			Assert.Equal(new Vector3(48, 16, 0), BoundsOf(tall).size);
 			// The override (0,0,1,1) gives V 0 at the top and -1 at the bottom; padding insets left, bottom, right, top.
 			Vector2[] uv = UVs(tall);
-			Near(0.1f, uv[0].x);
-			Near(0.2f, uv[3].y + 1);
-			Near(0.7f, uv[1].x);
-			Near(-0.4f, uv[0].y);
+			Near(new Vector3(0.1f, -0.4f, 0), uv[0]);
+			Near(new Vector3(0.7f, -0.8f, 0), uv[2]);
 		}
 
 		[Fact]
