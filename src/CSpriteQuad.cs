@@ -71,8 +71,10 @@ void Start() {
   /// </summary>
   public void Show(string _arguments) {
     if (_arguments == "show") {
+      m_EnableRendering = true;
       m_InternalQuadData.Show();
     } else if (_arguments == "hide") {
+      m_EnableRendering = false;
       m_InternalQuadData.Hide();
     }
   }
@@ -390,9 +392,7 @@ void Start() {
           break;
 
         case enums._ORIGIN.BottomCenter:
-          _position.x = m_Transforms.m_OffsetPosition.x;
           _position.y = -Game.Instance.m_UIData.m_OrthographicSize;
-          // The offset x is added twice here (assignment then sum), and y once.
           _position += m_Transforms.m_OffsetPosition;
           break;
 
