@@ -125,7 +125,10 @@ namespace UnityEngine
 				if (_type.IsInstanceOfType(go)) list.Add(go);
 				foreach (Component c in go.m_Components) if (_type.IsInstanceOfType(c)) list.Add(c);
 			}
-			return list.ToArray();
+			// An array of the asked type, as Unity gives, so (GameObject[])FindObjectsOfTypeAll(...) casts.
+			Object[] found = (Object[])Array.CreateInstance(_type, list.Count);
+			list.CopyTo(found);
+			return found;
 		}
 
 		/// <summary>Calls Awake, OnEnable and OnDisable where a change of activity asks for them.</summary>
