@@ -101,6 +101,7 @@ namespace valnotec
                 GetMaxTime();
                 m_AnimStarted = true;
                 m_OnStart = false;
+                m_Finished = false;
                 m_TimerThroughAnim = m_StartOffset;
             }
 
