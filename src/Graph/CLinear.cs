@@ -202,6 +202,7 @@ namespace Graph
 		public void Clear()
 		{
 			m_TimeThroughAnim = 0;
+			m_MaxTime = 0;
 			m_pTable.Clear();
 		}
 
