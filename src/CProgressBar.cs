@@ -134,12 +134,8 @@ public class CProgressBar : MonoBehaviour
 	{
 		if (_force == true)
 		{
-			// A value of zero or less is raised to 0.001, so the width is never zero.
-			if (m_Value <= 0.001f)
-			{
-				m_Value = 0.001f;
-			}
-			m_NewWidth = m_BarDivide * m_Value;
+			// A value of zero or less is drawn as 0.001, so the width is never zero.
+			m_NewWidth = m_BarDivide * Mathf.Max(m_Value, 0.001f);
 			m_NewWidth = Mathf.Clamp(m_NewWidth, 0, m_MaxSize.x);
 			// The bar is anchored at its left edge: with a max width of 200 and a width of 50, the
 			// centre sits at offset -100 + 25 = -75.
