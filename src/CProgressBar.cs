@@ -208,9 +208,7 @@ public class CProgressBar : MonoBehaviour
 				m_CalculatedStartPosition += gameObject.transform.position;
 			}
 			
-			// Later updates divide by (max - 1), so with max 100 and width 200 each unit is about
-			// 2.02.
-			m_BarDivide = m_MaxSize.x / (m_MinMaxValues.y - 1);
+			m_BarDivide = m_MaxSize.x / m_MinMaxValues.y;
 			m_Value = Mathf.Clamp(m_Value, m_MinMaxValues.x, m_MinMaxValues.y);
 			
 			UpdateSize(true);
