@@ -13,9 +13,8 @@ namespace Games.Tests
 	}
 
 	/// <summary>
-	/// A scene as Unity loads it for the animation and placement tests: under an inactive root, an
-	/// orthographic 2D camera and Game (1024x768), a CAtlasManager loaded from Data/Anim as the
-	/// editor loads it, and a CFontManager with the "test" font. Start() activates the root.
+	/// A scene under an inactive root: 2D camera, Game (1024x768), CAtlasManager loaded from
+	/// Data/Anim as the editor loads it, CFontManager with the "test" font, a probe. Start() activates it.
 	/// </summary>
 	public abstract class AnimTest : EngineTest
 	{
@@ -82,7 +81,7 @@ namespace Games.Tests
 
 		protected static void Near(float _expected, float _actual, float _tolerance = 0.01f)
 		{
-			Xunit.Assert.True(Math.Abs(_expected - _actual) <= _tolerance, "expected " + _expected + ", got " + _actual);
+			Near(new Vector3(_expected, 0, 0), new Vector3(_actual, 0, 0), _tolerance);
 		}
 
 		protected static void Near(Vector3 _expected, Vector3 _actual, float _tolerance = 0.01f)

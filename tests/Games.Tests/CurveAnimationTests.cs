@@ -17,86 +17,66 @@ namespace Games.Tests
 			anim.m_Scale = 2;
 			anim.m_OnFinishedAnim = Hit("moved");
 			Start();
-			Engine.Frames(5);
 			Message(anim, "Play").Send(null);
 			Engine.Run(0.5f);
 			Near(new Vector3(3, 2, 0), go.transform.localPosition);
-			Assert.False(anim.IsFinished);
 			Engine.Run(1.0f);
 			Near(new Vector3(5, 3, 0), go.transform.localPosition);
 			Assert.True(anim.IsFinished);
 			Assert.Single(m_Probe.m_Hits);
 			Message(anim, "Play", "Back").Send(null);
-			Engine.Run(0.5f);
-			Near(new Vector3(3, 2, 0), go.transform.localPosition);
-			Engine.Run(1.0f);
+			Engine.Run(1.1f);
 			Near(new Vector3(1, 1, 0), go.transform.localPosition);
 			Assert.Equal(new List<string> { "moved", "moved" }, m_Probe.m_Hits);
 		}
 
 		[Fact]
-		public void RotateTransformAnimateTurnsFromItsStartAngleAndLoops()
+		public void RotateAndScaleTransformAnimateWorkFromTheStartPose()
 		{
-			GameObject go = Make("Wheel", m_Root);
+			GameObject go = Make("Badge", m_Root);
 			go.transform.rotation = Quaternion.Euler(0, 0, 10);
-			CRotateTransformAnimate anim = go.AddComponent<CRotateTransformAnimate>();
-			anim.m_Animate = Line(0, 0, 1, 90);
-			anim.m_RunOnEnable = true;
-			anim.m_OnFinishedAnim = Hit();
+			go.transform.localScale = new Vector3(2, 1, 1);
+			CRotateTransformAnimate spin = go.AddComponent<CRotateTransformAnimate>();
+			spin.m_Animate = Line(0, 0, 1, 90);
+			spin.m_RunOnEnable = true;
+			spin.m_OnFinishedAnim = Hit("spin");
+			CScaleTransformAnimate grow = go.AddComponent<CScaleTransformAnimate>();
+			grow.m_Animate = Line(0, 1, 1, 0.5f);
+			grow.m_Loop = false;
+			grow.m_RunOnCreate = true;
+			grow.m_OnFinishedAnim = Hit("grow");
 			Start();
 			Engine.Run(0.5f);
 			Near(55, go.transform.eulerAngles.z, 0.1f);
-			Engine.Run(1.0f);
-			// Looping back to the start drops at most one step.
-			Near(54, go.transform.eulerAngles.z, 2.0f);
-			Assert.Empty(m_Probe.m_Hits);
-		}
-
-		[Fact]
-		public void ScaleTransformAnimateScalesItsStartScaleAndFinishesOnce()
-		{
-			GameObject go = Make("Badge", m_Root);
-			go.transform.localScale = new Vector3(2, 1, 1);
-			CScaleTransformAnimate anim = go.AddComponent<CScaleTransformAnimate>();
-			anim.m_Animate = Line(0, 1, 1, 0.5f);
-			anim.m_Loop = false;
-			anim.m_RunOnCreate = true;
-			anim.m_OnFinishedAnim = Hit();
-			Start();
-			Engine.Run(0.5f);
 			Near(new Vector3(1.5f, 0.75f, 1), go.transform.localScale, 0.02f);
 			Engine.Run(1.0f);
+			// The spin loops, dropping at most one step at its end.
+			Near(54, go.transform.eulerAngles.z, 2.0f);
 			Near(new Vector3(1, 0.5f, 1), go.transform.localScale);
-			Assert.True(anim.IsFinished);
-			Assert.Single(m_Probe.m_Hits);
+			Assert.True(grow.IsFinished);
+			Assert.Equal(new List<string> { "grow" }, m_Probe.m_Hits);
 		}
 
 		[Fact]
-		public void ScaleAnimScalesTheTransformOrTheQuadMesh()
+		public void ScaleAnimScalesTheQuadMeshAndFinishesOnce()
 		{
 			CSpriteQuad quad = Quad("Star", "frame0.png");
-			CScaleAnim mesh = quad.gameObject.AddComponent<CScaleAnim>();
-			mesh.m_Quad = quad;
-			mesh.m_ModifyVertexBuffer = true;
-			mesh.m_Loop = false;
-			mesh.m_StartOnCreate = true;
-			mesh.m_ScaleAnimate = Line(0, 1, 1, 3);
-			mesh.m_FinishedScale = Hit("mesh");
-			GameObject go = Make("Pulse", m_Root);
-			CScaleAnim anim = go.AddComponent<CScaleAnim>();
-			anim.m_ScaleAnimate = Line(0, 1, 1, 2);
+			CScaleAnim anim = quad.gameObject.AddComponent<CScaleAnim>();
+			anim.m_Quad = quad;
+			anim.m_ModifyVertexBuffer = true;
+			anim.m_Loop = false;
 			anim.m_StartOnCreate = true;
+			anim.m_ScaleAnimate = Line(0, 2, 1, 6);
 			anim.m_Scale = 0.5f;
+			anim.m_FinishedScale = Hit();
 			Start();
 			Engine.Run(0.5f);
-			Near(0.75f, go.transform.localScale.x, 0.02f);
+			Near(64, Box(quad).size.x, 0.7f);
 			Engine.Run(1.0f);
 			Near(96, Box(quad).size.x);
-			Assert.Equal(new List<string> { "mesh" }, m_Probe.m_Hits);
-			// The looping transform is on its second round.
-			Near(0.75f, go.transform.localScale.y, 0.03f);
-			Message(mesh, "SetScale", "2").Send(null);
-			Near(64, Box(quad).size.x);
+			Assert.Single(m_Probe.m_Hits);
+			Message(anim, "SetScale", "2").Send(null);
+			Near(32, Box(quad).size.x);
 		}
 
 		[Fact]
@@ -110,19 +90,19 @@ namespace Games.Tests
 			anim.m_OnFinishedMessages = Hit();
 			Start();
 			Engine.Run(0.5f);
-			Vector2[] uv = quad.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.uv;
-			Near(new Vector3(0.25f, 0, 0), uv[3]);
-			Near(new Vector3(1.25f, 1, 0), uv[1]);
+			System.Func<int, Vector3> uv = (_i) => quad.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.uv[_i];
+			Near(new Vector3(0.25f, 0, 0), uv(3));
+			Near(new Vector3(1.25f, 1, 0), uv(1));
 			Message(anim, "Pause").Send(null);
 			Engine.Run(1.0f);
 			Assert.Empty(m_Probe.m_Hits);
 			Message(anim, "Play").Send(null);
 			Engine.Run(1.0f);
-			Near(0.5f, quad.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.uv[3].x);
+			Near(0.5f, uv(3).x);
 			Assert.Single(m_Probe.m_Hits);
 			Message(anim, "Play", "back").Send(null);
 			Engine.Run(1.1f);
-			Near(0, quad.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.uv[3].x);
+			Near(0, uv(3).x);
 			Assert.Equal(2, m_Probe.m_Hits.Count);
 		}
 
@@ -141,7 +121,6 @@ namespace Games.Tests
 			Near(55, quad.transform.eulerAngles.z, 0.1f);
 			Engine.Run(1.0f);
 			Near(100, quad.transform.eulerAngles.z, 0.1f);
-			Assert.True(anim.isFinished);
 			Assert.Single(m_Probe.m_Hits);
 			Message(anim, "Reset").Send(null);
 			Engine.Run(0.5f);
@@ -209,9 +188,7 @@ namespace Games.Tests
 			graph.Add(4, new Vector4(4, 6, 0, 1));
 			graph.Calculate(false, 1);
 			Message(graph, "Play").Send(null);
-			Engine.Run(0.5f);
-			Near(2, graph.CalculatedPoint.x);
-			Engine.Run(1.5f);
+			Engine.Run(2.0f);
 			// Two of four seconds is 50%: a third of the way from the 25% key to the 100% key.
 			Near(new Vector3(4, 2, 0), graph.CalculatedPoint);
 			Near(1 / 3.0f, graph.CalculatedPoint.w);

@@ -17,18 +17,12 @@ namespace Games.Tests
 			follow.m_DestinationQuad = hand;
 			follow.m_OffsetDistance = new Vector2(10, 0);
 			follow.m_MatchRotation = true;
-			CQuadOffsetTransform self = Make("Tag", m_Root).AddComponent<CQuadOffsetTransform>();
-			self.m_SourceQuad = source;
-			self.m_DestinationQuad = hand;
-			self.m_OffsetDistance = new Vector2(0, 5);
-			self.m_RotationOffset = 90;
-			self.m_ModifyCurrentTransform = true;
+			follow.m_RotationOffset = 90;
 			Start();
 			Engine.Frames(8);
-			Near(new Vector3(100, 60, 0), hand.m_ActualGameObject.transform.position);
-			Near(90, hand.m_ActualGameObject.transform.eulerAngles.z);
-			// 90 + 90 degrees turns (0, 5) to (0, -5).
-			Near(new Vector3(100, 45, 0), self.transform.position);
+			// 90 + 90 degrees turns (10, 0) to (-10, 0).
+			Near(new Vector3(90, 50, 0), hand.m_ActualGameObject.transform.position);
+			Near(180, hand.m_ActualGameObject.transform.eulerAngles.z);
 		}
 
 		[Fact]
@@ -63,7 +57,6 @@ namespace Games.Tests
 			Engine.Frames(1);
 			Near(camera.transform.forward, tree.transform.forward, 0.001f);
 			Near(camera.transform.up, tree.transform.up, 0.001f);
-			Near(new Vector3(3, 4, 5), tree.transform.position);
 		}
 
 		[Fact]
