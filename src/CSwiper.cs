@@ -207,9 +207,12 @@ public class CSwiper : MonoBehaviour
 				}
 			}
 		}
-		
-		// Locks zero the axis after every state step, so that axis never adds to distance or
-		// direction.
+	}
+	
+	private void UpdatePositions()
+	{
+		// Locks zero the axis before the positions are worked out, so that axis never adds to
+		// distance or direction.
 		if ( m_LockX )
 		{
 			m_StartPosition.x = 0.0f;
@@ -230,10 +233,7 @@ public class CSwiper : MonoBehaviour
 			m_CurrentPosition.z = 0.0f;
 			m_Direction.z = 0.0f;
 		}
-	}
-	
-	private void UpdatePositions()
-	{
+		
 		// Update Absolute distance dragged
 		m_AbsoluteDistanceDragged.x = m_CurrentPosition.x - m_StartPosition.x;
 		m_AbsoluteDistanceDragged.y = m_CurrentPosition.y - m_StartPosition.y;
