@@ -42,8 +42,8 @@ public class CSlider : MonoBehaviour
 		if (m_InitialiseCounter > 0 && m_ClickableGraphic != null && m_ClickableGraphic.m_InternalQuadData != null)
 		{
 			m_CalculatedOffset = m_ClickableGraphic.m_InternalQuadData.m_OriginalSize * m_ClickableGraphic.m_Transforms.m_ScaleOverride;
-			m_MinMaxWidth.x = (m_ClickableGraphic.m_InternalQuadData.Position.x - (m_CalculatedOffset.x / 2)) + m_GraphicPadding.x;
-			m_MinMaxWidth.y = (m_ClickableGraphic.m_InternalQuadData.Position.x + (m_CalculatedOffset.x / 2)) - m_GraphicPadding.x;
+			m_MinMaxWidth.x = (m_ClickableGraphic.m_InternalQuadData.m_GameObject.transform.position.x - (m_CalculatedOffset.x / 2)) + m_GraphicPadding.x;
+			m_MinMaxWidth.y = (m_ClickableGraphic.m_InternalQuadData.m_GameObject.transform.position.x + (m_CalculatedOffset.x / 2)) - m_GraphicPadding.x;
 			float _widthDiff = m_MinMaxWidth.y - m_MinMaxWidth.x;
 			// Percent per world unit; for example, a usable width of 50 gives 2% per unit.
 			m_PercentageSize.x = 100 / (_widthDiff - m_GraphicPadding.x);
@@ -66,7 +66,7 @@ public class CSlider : MonoBehaviour
 		Vector2 _offsetValue = m_ClickableGraphic.m_InternalQuadData.m_OriginalSize;
 		_offsetValue.x += m_GraphicPadding.x * 2;
 		_offsetValue /= 2;
-		Vector3 _objectPosition = m_ClickableGraphic.m_InternalQuadData.Position;
+		Vector3 _objectPosition = m_ClickableGraphic.m_InternalQuadData.m_GameObject.transform.position;
 		Vector2 _startPoint = new Vector2(_objectPosition.x - _offsetValue.x, _objectPosition.y + _offsetValue.y);
 		
 		m_PercentageDiff = _startPoint - _pos + m_GraphicPadding;
@@ -100,5 +100,10 @@ public class CSlider : MonoBehaviour
     /// </summary>
 	public void ProcessGenericClicks()
 	{
+		if (Util.CheckPrevClickState(ref m_ClickableGraphic.m_InternalQuadData, CGame_Controller._STATE.Pressing) ||
+			Util.CheckPrevClickState(ref m_ClickableGraphic.m_InternalQuadData, CGame_Controller._STATE.Swiping))
+		{
+			OffsetPosition(CGame_Controller.Instance.m_ConvertedPos[0]);
+		}
 	}
 }
