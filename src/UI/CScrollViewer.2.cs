@@ -75,7 +75,7 @@ namespace UI
 		private void Start()
 		{
 			m_StartPosition = m_ParentItem.transform.position;
-			m_MaxScrollViewArea = m_TouchArea.m_InternalQuadData.m_OriginalSize;
+			m_ActualScrollArea = m_TouchArea.m_InternalQuadData.m_OriginalSize;
 			
 			// The inspector value of m_OffsetPosition becomes the resting scroll position that
 			// snap-back returns to, so it must be copied before the next line overwrites it.
@@ -295,7 +295,6 @@ namespace UI
 		{
 			m_CurrentPosition = m_StartPosition;
 			m_InternalColumnCount = 0;
-			m_AssetID = 0;
 		}
 		
 		/// <summary>
@@ -313,6 +312,7 @@ namespace UI
 			}
 			
 			m_Items.Clear();
+			m_AssetID = 0;
 		}
 
 		/// <summary>
