@@ -242,10 +242,10 @@ public class CGoogleAds : MonoBehaviour
 			m_RequestAdTimer -= Time.deltaTime;
 			if( m_RequestAdTimer <= 0.0f )
 			{
-				CreateAndRequest();
 				// Reset to exactly zero so an overshoot below zero does not leave the timer
-				// negative.
+				// negative; reset before the request, so a retry a failed load sets stands.
 				m_RequestAdTimer = 0.0f;
+				CreateAndRequest();
 			}
 		}
 	}
@@ -337,16 +337,14 @@ public class CGoogleAds : MonoBehaviour
 		{
 			m_FullscreenDetails.m_StartCounter ++;
 			
-			PlayerPrefs.SetString( "fullscreenCounter",  m_FullscreenDetails.m_StartCounter.ToString() );
-			PlayerPrefs.Save();
-			
 			if(m_FullscreenDetails.m_StartCounter >= m_FullscreenDetails.m_ShowEvery)
 			{
 				m_Interstitial.Show();
-				// The reset is not saved here, so the stored value stays at the threshold until
-				// the next counted request overwrites it.
 				m_FullscreenDetails.m_StartCounter = 0;
 			}
+			
+			PlayerPrefs.SetString( "fullscreenCounter",  m_FullscreenDetails.m_StartCounter.ToString() );
+			PlayerPrefs.Save();
 		}
 	}
 

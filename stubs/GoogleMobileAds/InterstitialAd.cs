@@ -59,6 +59,7 @@ namespace GoogleMobileAds.Api
             if (string.IsNullOrEmpty(m_AdUnitId))
             {
                 m_Loaded = false;
+                global::UnityEngine.Debug.Log("[Ad stand-in] interstitial failed to load: empty ad unit id");
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs("empty ad unit id"));
                 return;
             }
