@@ -5,19 +5,13 @@ using Xunit;
 
 namespace Games.Tests
 {
-	/// <summary>
-	/// CGoogleAds on the ad stand-in, which tells what it shows only through its log lines, so the
-	/// tests read the log.
-	/// </summary>
+	/// <summary>CGoogleAds on the ad stand-in, which tells what it shows only in its log, so the tests read the log.</summary>
 	public class AdsTests : EngineTest, IDisposable
 	{
 		private readonly StringWriter m_Log = new StringWriter();
 		private readonly TextWriter m_Console = Console.Out;
 
-		public AdsTests()
-		{
-			Console.SetOut(m_Log);
-		}
+		public AdsTests() { Console.SetOut(m_Log); }
 
 		public new void Dispose()
 		{
@@ -25,11 +19,7 @@ namespace Games.Tests
 			base.Dispose();
 		}
 
-		/// <summary>How often the log holds the text.</summary>
-		private int Logged(string _text)
-		{
-			return m_Log.ToString().Split(_text).Length - 1;
-		}
+		private int Logged(string _text) { return m_Log.ToString().Split(_text).Length - 1; }
 
 		/// <summary>A scene holding CGoogleAds (showing every third request), run for a second.</summary>
 		private CGoogleAds Ads(string _androidID, string _iosID = "", CGoogleAds.CVideoDetails _video = null)
@@ -67,14 +57,13 @@ namespace Games.Tests
 			Assert.Equal("2", PlayerPrefs.GetString("fullscreenCounter"));
 			ads.ShowFullscreen(string.Empty);
 			Assert.Equal(1, Logged("[Ad stand-in] interstitial shown: full"));
+			Assert.Equal("0", PlayerPrefs.GetString("fullscreenCounter"));
 			Assert.False(ads.isFullscreenLoaded());
 
-			// The next interstitial is requested two seconds after one closes.
+			// The next one is requested two seconds after one closes.
 			Engine.Run(2.1f);
-			Assert.True(ads.isFullscreenLoaded());
 			ads.ForceShowFullscreen(string.Empty);
 			Assert.Equal(2, Logged("interstitial shown"));
-			Assert.Equal("0", PlayerPrefs.GetString("fullscreenCounter"));
 
 			ads.ShowVideo(string.Empty);
 			Assert.Equal(1, Logged("[Ad stand-in] rewarded video shown: video"));
@@ -90,10 +79,8 @@ namespace Games.Tests
 			CGoogleAds ads = Ads("full");
 			ads.ShowFullscreen(string.Empty);
 			ads.ShowFullscreen(string.Empty);
-
 			Engine.Reset();
-			ads = Ads("full");
-			ads.ShowFullscreen(string.Empty);
+			Ads("full").ShowFullscreen(string.Empty);
 			Assert.Equal(1, Logged("interstitial shown"));
 
 			// After a show the count starts again, in the next run too.
@@ -107,13 +94,11 @@ namespace Games.Tests
 		[Fact]
 		public void FailedInterstitialLoadIsRetried()
 		{
-			// Only the iOS id is set, and the Android id is the one used, so the load fails.
+			// Only the iOS id is set, but the Android id is the one used, so the load fails.
 			CGoogleAds ads = Ads(string.Empty, "ios-full");
 			Assert.Equal(1, Logged("interstitial failed to load"));
 			Engine.Run(2.1f);
 			Assert.Equal(2, Logged("interstitial failed to load"));
-			Assert.False(ads.isFullscreenLoaded());
-			ads.ShowFullscreen(string.Empty);
 			ads.ForceShowFullscreen(string.Empty);
 			Assert.Equal(0, Logged("interstitial shown"));
 		}

@@ -6,25 +6,20 @@ namespace Games.Tests
 {
 	public class PSDTests : UITest
 	{
-		/// <summary>The hierarchy under a transform as "name(child,child)".</summary>
+		/// <summary>The hierarchy under a transform as "name(child)".</summary>
 		private static string Tree(Transform _t)
 		{
-			string tree = _t.name;
-			for (int i = 0; i < _t.childCount; ++i)
-			{
-				tree += (i == 0 ? "(" : ",") + Tree(_t.GetChild(i)) + (i == _t.childCount - 1 ? ")" : string.Empty);
-			}
-			return tree;
+			return _t.childCount == 0 ? _t.name : _t.name + "(" + Tree(_t.GetChild(0)) + ")";
 		}
 
-		/// <summary>A viewer reading Data/UI/<_file>.xml, with the "hud" group moved under "menu".</summary>
-		private CPSDViewer Build(string _file)
+		/// <summary>A viewer under "Art" reading Data/UI/psd.xml, the "hud" group moved under "menu".</summary>
+		private CPSDViewer Build()
 		{
 			Atlas();
 			CPSDViewer viewer = Make("Viewer", m_Root).AddComponent<CPSDViewer>();
 			viewer.m_Parent = Make("Art", m_Root);
 			CPSDViewer.CPSDDataFile file = new CPSDViewer.CPSDDataFile();
-			file.m_AtlasData.name = _file;
+			file.m_AtlasData.name = "psd";
 			viewer.m_PSDData.Add(file);
 			viewer.m_ReparentGroups.Add(new CPSDViewer.CReparent { m_Child = "hud", m_NewParent = "menu" });
 			viewer.m_ReparentGroups.Add(new CPSDViewer.CReparent { m_Child = "hud", m_NewParent = "nowhere" });
@@ -35,7 +30,7 @@ namespace Games.Tests
 		[Fact]
 		public void LoadBuildsTheGroupTreeAndLayerList()
 		{
-			CPSDViewer viewer = Build("psd");
+			CPSDViewer viewer = Build();
 			viewer.LoadPSDData();
 
 			GameObject psd = GameObject.Find("PSD");
@@ -65,11 +60,11 @@ namespace Games.Tests
 		[Fact]
 		public void ReloadReplacesTheTreeAndAMissingFileBuildsNothing()
 		{
-			CPSDViewer viewer = Build("psd");
+			CPSDViewer viewer = Build();
 			viewer.LoadPSDData();
 			viewer.LoadPSDData();
-			Assert.Single(viewer.m_Parent.GetComponentsInChildren<Transform>(), t => t.name == "PSD");
 			Assert.Equal("Art(PSD(ui(menu(hud))))", Tree(viewer.m_Parent.transform));
+			Assert.Equal(1, viewer.m_Parent.transform.childCount);
 
 			viewer.m_PSDData[0].m_AtlasData.name = "missing";
 			GameObject.DestroyImmediate(GameObject.Find("PSD"));

@@ -5,7 +5,7 @@ namespace Games.Tests
 {
 	public class SliderTests : UITest
 	{
-		/// <summary>A slider whose 200 wide bar is centred at world (-200, 50), so it spans x -300 to -100.</summary>
+		/// <summary>A slider whose 200 wide bar is centred at (-200, 50), spanning x -300 to -100.</summary>
 		private CSlider Build()
 		{
 			Atlas();
@@ -19,29 +19,22 @@ namespace Games.Tests
 			return slider;
 		}
 
-		/// <summary>Screen pixel of world x on the bar's line (the camera maps 512,384 to the origin).</summary>
-		private static void Touch(TouchPhase _phase, float _worldX, float _worldY = 50)
-		{
-			Finger(_phase, _worldX + 512, _worldY + 384);
-		}
-
 		[Fact]
 		public void DraggingAcrossTheBarSetsValueHandleAndLabel()
 		{
 			CSlider slider = Build();
 			Activate();
-
-			Touch(TouchPhase.Began, -250);
+			Finger(TouchPhase.Began, -250, 50);
 			Assert.Equal(25.0f, slider.m_ActualValue);
-			Touch(TouchPhase.Moved, -150);
+			Finger(TouchPhase.Moved, -150, 50);
 			Assert.Equal(75.0f, slider.m_ActualValue);
 			Near(new Vector3(-150, 50, 0), slider.m_GraphicSlider.transform.position);
 			Assert.Equal("75", slider.m_Label.m_DefaultText);
 
 			// Off the bar the slider keeps its value.
-			Touch(TouchPhase.Moved, -150, 200);
-			Touch(TouchPhase.Ended, -150, 200);
-			Touch(TouchPhase.Began, 0);
+			Finger(TouchPhase.Moved, -150, 200);
+			Finger(TouchPhase.Ended, -150, 200);
+			Finger(TouchPhase.Began, 0, 50);
 			Assert.Equal(75.0f, slider.m_ActualValue);
 			Assert.Equal("75", slider.m_Label.m_DefaultText);
 		}
@@ -56,7 +49,7 @@ namespace Games.Tests
 			slider.m_MinMaxValues = new Vector2(_min, _max);
 			slider.m_WholeNumbers = _whole;
 			Activate();
-			Touch(TouchPhase.Began, _x);
+			Finger(TouchPhase.Began, _x, 50);
 			Assert.Equal(_expected, slider.m_ActualValue, 3);
 			Assert.Equal(_x, slider.m_GraphicSlider.transform.position.x, 3);
 		}
