@@ -243,7 +243,7 @@ public class CGoogleAds : MonoBehaviour
 			if( m_RequestAdTimer <= 0.0f )
 			{
 				// Reset to exactly zero so an overshoot below zero does not leave the timer
-				// negative; reset before the request, so a retry a failed load sets stands.
+				// negative, and before the request so a retry set by a failed load is kept.
 				m_RequestAdTimer = 0.0f;
 				CreateAndRequest();
 			}

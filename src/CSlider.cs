@@ -100,8 +100,7 @@ public class CSlider : MonoBehaviour
     /// </summary>
 	public void ProcessGenericClicks()
 	{
-		if (Util.CheckPrevClickState(ref m_ClickableGraphic.m_InternalQuadData, CGame_Controller._STATE.Pressing) ||
-			Util.CheckPrevClickState(ref m_ClickableGraphic.m_InternalQuadData, CGame_Controller._STATE.Swiping))
+		if (Util.AllowedTouchCheck() && m_ClickableGraphic.m_InternalQuadData.IsClickWithinArea(CGame_Controller.Instance.m_ConvertedPos[0]))
 		{
 			OffsetPosition(CGame_Controller.Instance.m_ConvertedPos[0]);
 		}
