@@ -125,7 +125,9 @@ namespace UnityEngine
 				if (_type.IsInstanceOfType(go)) list.Add(go);
 				foreach (Component c in go.m_Components) if (_type.IsInstanceOfType(c)) list.Add(c);
 			}
-			return list.ToArray();
+			Object[] result = (Object[])Array.CreateInstance(_type, list.Count);
+			list.CopyTo(result);
+			return result;
 		}
 
 		/// <summary>Calls Awake, OnEnable and OnDisable where a change of activity asks for them.</summary>
