@@ -515,7 +515,8 @@ public class Util
         System.Random r = new System.Random();
 
         // Swaps in place and returns the same list. Only swaps of two different slots count toward
-        // _amount; the do-while makes at least one attempt even when _amount is zero or less.
+        // _amount; the do-while makes at least one attempt even when _amount is zero or less. A
+        // list of one item has no two different slots, so it is left as it is.
         do
         {
             src = r.Next(0, _list.Count);
@@ -530,7 +531,7 @@ public class Util
             }
 
 
-        } while (_amount > 0);
+        } while (_amount > 0 && _list.Count > 1);
 
         return _list;
     }
