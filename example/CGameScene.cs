@@ -209,7 +209,7 @@ public class CGameScene
 	}
 
 	/// <summary>A message as the inspector sets it.</summary>
-	private static ComponentMessenger.MessageData Message(Component _target, string _method, string _arguments = "", _ObjectFunction _type = _ObjectFunction.None)
+	public static ComponentMessenger.MessageData Message(Component _target, string _method, string _arguments = "", _ObjectFunction _type = _ObjectFunction.None)
 	{
 		ComponentMessenger.MessageData data = new ComponentMessenger.MessageData();
 		data.m_Script = _target;

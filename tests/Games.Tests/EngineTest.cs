@@ -41,12 +41,7 @@ namespace Games.Tests
 		/// <summary>A message as the inspector would set it: send _method with _arguments to _target.</summary>
 		protected static ComponentMessenger.MessageData Message(Component _target, string _method, string _arguments = "", _ObjectFunction _type = _ObjectFunction.None)
 		{
-			ComponentMessenger.MessageData data = new ComponentMessenger.MessageData();
-			data.m_Script = _target;
-			data.m_Method = _method;
-			data.m_Arguments = _arguments;
-			data.m_Type = _type;
-			return data;
+			return CGameScene.Message(_target, _method, _arguments, _type);
 		}
 
 		public void Dispose()
