@@ -147,7 +147,7 @@ namespace UnityEngine
 				if (want != mb.m_IsEnabledState)
 				{
 					mb.m_IsEnabledState = want;
-					if (!want) StopCoroutines(mb, true);
+					if (!want) StopCoroutines(mb);
 					Call(mb, want ? "OnEnable" : "OnDisable");
 				}
 			}
@@ -170,7 +170,7 @@ namespace UnityEngine
 					Call(mb, "OnDisable");
 				}
 				if (mb.m_Awoken) Call(mb, "OnDestroy");
-				StopCoroutines(mb, true);
+				StopCoroutines(mb);
 				s_Scripts.Remove(mb);
 			}
 			_obj.m_Destroyed = true;
@@ -205,7 +205,7 @@ namespace UnityEngine
 			Step(_c);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour _owner, bool _all = true)
+		internal static void StopCoroutines(MonoBehaviour _owner)
 		{
 			foreach (Coroutine c in s_Coroutines) if (c.m_Owner == (object)_owner) c.m_Done = true;
 			s_Coroutines.RemoveAll(c => c.m_Done);
