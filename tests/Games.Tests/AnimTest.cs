@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 namespace Games.Tests
@@ -13,29 +11,16 @@ namespace Games.Tests
 	}
 
 	/// <summary>
-	/// A scene under an inactive root: 2D camera, Game (1024x768), CAtlasManager loaded from
-	/// Data/Anim as the editor loads it, CFontManager with the "test" font, a probe. Start() activates it.
+	/// The scene of SceneTest with Data/Anim as its resources, its atlas loaded as the editor loads
+	/// it, CFontManager with the "test" font and a probe. Start() activates it.
 	/// </summary>
-	public abstract class AnimTest : EngineTest
+	public abstract class AnimTest : SceneTest
 	{
-		protected readonly GameObject m_Root;
-		protected readonly Game m_Game;
 		protected readonly CHitProbe m_Probe;
 
-		protected AnimTest()
+		protected AnimTest() : base("Anim")
 		{
-			Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Data", "Anim");
-			m_Root = Make("Scene");
-			m_Root.SetActive(false);
-			Camera camera = Make("Camera2D", m_Root).AddComponent<Camera>();
-			camera.orthographic = true;
-			m_Game = Make("Game", m_Root).AddComponent<Game>();
-			m_Game.m_Camera2DComponent = camera;
-			m_Game.m_UIData.m_DesignedScreenWidth = 1024;
-			m_Game.m_UIData.m_DesignedScreenHeight = 768;
-			fenrolio.CAtlasManager atlas = Make("Atlas", m_Root).AddComponent<fenrolio.CAtlasManager>();
-			atlas.AddSheetData((TextAsset)Resources.Load("atlas"), string.Empty);
-			atlas.LoadAtlasData();
+			Atlas();
 			CFontManager fonts = Make("Fonts", m_Root).AddComponent<CFontManager>();
 			fonts.m_Fonts.Add(new CFontManager.CFontData { m_Name = "test", m_FontXmlFile = (TextAsset)Resources.Load("fontdata") });
 			m_Probe = Make("Probe", m_Root).AddComponent<CHitProbe>();
@@ -75,9 +60,6 @@ namespace Games.Tests
 			float slope = (_v1 - _v0) / (_t1 - _t0);
 			return new AnimationCurve(new Keyframe(_t0, _v0, slope, slope), new Keyframe(_t1, _v1, slope, slope));
 		}
-
-		/// <summary>The world box of the quad's built mesh.</summary>
-		protected static Bounds Box(CSpriteQuad _quad) { return _quad.m_ActualGameObject.GetComponent<Renderer>().bounds; }
 
 		protected static void Near(float _expected, float _actual, float _tolerance = 0.01f)
 		{

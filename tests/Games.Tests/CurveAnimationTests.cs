@@ -71,12 +71,12 @@ namespace Games.Tests
 			anim.m_FinishedScale = Hit();
 			Start();
 			Engine.Run(0.5f);
-			Near(64, Box(quad).size.x, 0.7f);
+			Near(64, BoundsOf(quad).size.x, 0.7f);
 			Engine.Run(1.0f);
-			Near(96, Box(quad).size.x);
+			Near(96, BoundsOf(quad).size.x);
 			Assert.Single(m_Probe.m_Hits);
 			Message(anim, "SetScale", "2").Send(null);
-			Near(32, Box(quad).size.x);
+			Near(32, BoundsOf(quad).size.x);
 		}
 
 		[Fact]

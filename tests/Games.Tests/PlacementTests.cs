@@ -38,7 +38,7 @@ namespace Games.Tests
 			Start();
 			Engine.Frames(8);
 			Near(new Vector3(5, 25, 0), quad.m_ActualGameObject.transform.position);
-			Near(64, Box(quad).size.x);
+			Near(64, BoundsOf(quad).size.x);
 			orbit.m_ActualAngle = 180;
 			Engine.Frames(1);
 			Near(new Vector3(-15, 5, 0), quad.m_ActualGameObject.transform.position);

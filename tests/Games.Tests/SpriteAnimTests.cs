@@ -35,7 +35,7 @@ namespace Games.Tests
 			// frame1 is trimmed 2 right and 1 lower (w 31 against 32) than frame0.
 			Near(new Vector3(2, -1, 0), m_Quad.m_Transforms.m_OffsetPosition);
 			Near(new Vector3(102, 49, 0), m_Quad.m_ActualGameObject.transform.position);
-			Near(28, Box(m_Quad).size.x);
+			Near(28, BoundsOf(m_Quad).size.x);
 			Engine.Frames(6);
 			Assert.Equal("frame3.png", m_Quad.m_Misc.m_Filename);
 			Near(new Vector3(1, -3, 0), m_Quad.m_Transforms.m_OffsetPosition);

@@ -19,9 +19,15 @@ namespace Games.Tests
 		protected readonly CGenericClickList m_ClickList;
 		protected readonly CAtlasManager m_Atlas;
 
-		protected SceneTest()
+		protected SceneTest() : this("Sprites")
 		{
-			Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Data", "Sprites");
+			m_Atlas = Atlas();
+		}
+
+		/// <summary>The scene without an atlas, its resources read from Data/_folder.</summary>
+		protected SceneTest(string _folder)
+		{
+			Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Data", _folder);
 			m_Root = Make("Root");
 			m_Root.SetActive(false);
 			Camera camera = Make("Camera2D", m_Root).AddComponent<Camera>();
@@ -34,15 +40,26 @@ namespace Games.Tests
 			m_Game.m_UIData.m_DesignedScreenWidth = 1024;
 			m_Game.m_UIData.m_DesignedScreenHeight = 768;
 			m_Game.m_GlobalClickList = m_ClickList;
-			m_Atlas = Make("Atlas", m_Root).AddComponent<CAtlasManager>();
-			m_Atlas.AddSheetData((TextAsset)Resources.Load("atlas"), string.Empty);
-			m_Atlas.LoadAtlasData();
+		}
+
+		/// <summary>The atlas manager with the folder's atlas, loaded as the editor loads it.</summary>
+		protected CAtlasManager Atlas()
+		{
+			CAtlasManager atlas = Make("Atlas", m_Root).AddComponent<CAtlasManager>();
+			atlas.AddSheetData((TextAsset)Resources.Load("atlas", typeof(TextAsset)), string.Empty);
+			atlas.LoadAtlasData();
+			return atlas;
 		}
 
 		/// <summary>A sprite of an atlas image, built as the editor builds it when the image is chosen.</summary>
 		protected CSpriteQuad Sprite(string _name, string _image, Vector3 _position)
 		{
-			GameObject go = Make(_name, m_Root);
+			return Sprite(_name, m_Root, _image, _position);
+		}
+
+		protected CSpriteQuad Sprite(string _name, GameObject _parent, string _image, Vector3 _position)
+		{
+			GameObject go = Make(_name, _parent);
 			go.transform.position = _position;
 			CSpriteQuad quad = go.AddComponent<CSpriteQuad>();
 			quad.m_Misc.m_Filename = _image;
