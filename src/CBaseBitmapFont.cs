@@ -321,28 +321,6 @@ public class CBaseBitmapFont : MonoBehaviour
 			Text (m_DefaultText, true);
 		}
 		
-		if ( m_ColourChangePositionIDs.Count > 0)
-		{
-            int nLength = m_DefaultText.Length;
-			m_InternalQuadData.EnableColourOverride (true, nLength);
-			// Each character starts in the base colour and takes the colour of every tag whose
-			// start it has passed; tags are in text order, so the last applied wins.
-			for ( int i=0;i<nLength;i++)
-			{
-				m_InternalQuadData.UpdateQuadColour(i,m_Colour);
-				for ( int j = 0;j<m_ColourChangePositionIDs.Count;j++ )
-				{
-					if (i>=m_ColourChangePositionIDs[j].m_CalculatedStart)
-					{
-						m_InternalQuadData.UpdateQuadColour(i,m_ColourChangePositionIDs[j].m_Colour);
-					}
-				}                
-            }			
-		}
-		else
-		{
-			m_InternalQuadData.EnableColourOverride (false, 0);
-		}		
 		m_InternalQuadData.RebuildMeshViaFont ();
 		UpdateTransformFromInspector ();
     }
@@ -761,6 +739,28 @@ public class CBaseBitmapFont : MonoBehaviour
 		}
         ClearInternalData();
         ProcessString();
+		if ( m_ColourChangePositionIDs.Count > 0)
+		{
+            int nLength = m_DefaultText.Length;
+			m_InternalQuadData.EnableColourOverride (true, nLength);
+			// Each character starts in the base colour and takes the colour of every tag whose
+			// start it has passed; tags are in text order, so the last applied wins.
+			for ( int i=0;i<nLength;i++)
+			{
+				m_InternalQuadData.UpdateQuadColour(i,m_Colour);
+				for ( int j = 0;j<m_ColourChangePositionIDs.Count;j++ )
+				{
+					if (i>=m_ColourChangePositionIDs[j].m_CalculatedStart)
+					{
+						m_InternalQuadData.UpdateQuadColour(i,m_ColourChangePositionIDs[j].m_Colour);
+					}
+				}                
+            }			
+		}
+		else
+		{
+			m_InternalQuadData.EnableColourOverride (false, 0);
+		}		
         m_InternalQuadData.RebuildMeshViaFont();
     }
 	

@@ -231,10 +231,10 @@ public class UIQuadObject
 					m_Colours[acount * 4 + 2] = m_Colour;
 					m_Colours[acount * 4 + 3] = m_Colour;
 				} else {
-					m_Colours[acount * 4] = m_ColourOverrideArray[acount]; m_Colours[acount * 4].a = m_Colour.a;
-					m_Colours[acount * 4 + 1] = m_ColourOverrideArray[acount]; m_Colours[acount * 4 + 1].a = m_Colour.a;
-					m_Colours[acount * 4 + 2] = m_ColourOverrideArray[acount]; m_Colours[acount * 4 + 2].a = m_Colour.a;
-					m_Colours[acount * 4 + 3] = m_ColourOverrideArray[acount]; m_Colours[acount * 4 + 3].a = m_Colour.a;
+					m_Colours[acount * 4] = m_ColourOverrideArray[i2]; m_Colours[acount * 4].a = m_Colour.a;
+					m_Colours[acount * 4 + 1] = m_ColourOverrideArray[i2]; m_Colours[acount * 4 + 1].a = m_Colour.a;
+					m_Colours[acount * 4 + 2] = m_ColourOverrideArray[i2]; m_Colours[acount * 4 + 2].a = m_Colour.a;
+					m_Colours[acount * 4 + 3] = m_ColourOverrideArray[i2]; m_Colours[acount * 4 + 3].a = m_Colour.a;
 				}
 
 				// Copies as many UVs as the quad holds; a quad with more than four UVs would write
@@ -256,9 +256,9 @@ public class UIQuadObject
 			}
         }
 
-        // With no quads the mesh is left untouched, so the previously uploaded geometry stays
+        // With no quads the mesh is written empty, so nothing of the previous geometry stays
         // visible.
-        if (_maxcount > 0 && m_GameObject != null)
+        if (m_GameObject != null)
         {
 			if (m_Filter == null) {
 				m_Filter = m_GameObject.GetComponent<MeshFilter>();

@@ -55,6 +55,10 @@ namespace Games.Tests
 			Assert.Equal(12, MeshOf(label).vertices.Length);
 			Assert.Equal(new Vector3(-12, -6, 0), Glyph(label, 0));
 			Assert.Equal(24, label.m_PixelStringWidth);
+
+			// Emptied, the label draws nothing.
+			Message(label, "SetText", "").Send(null);
+			Assert.Empty(MeshOf(label).vertices);
 		}
 
 		[Theory]
@@ -92,15 +96,23 @@ namespace Games.Tests
 		[Fact]
 		public void ColourTagsColourTheTextAfterThem()
 		{
-			CBaseBitmapFont label = Label("A[#255,0,0#]B[#0,255,0#]C");
+			CBaseBitmapFont label = Label("A[#255,0,0#]B [#0,255,0#]C");
 			label.m_UnmodifiedText = label.m_DefaultText;
 			Play(6);
 
-			Assert.Equal("ABC", label.m_DefaultText);
+			// The space draws no glyph, so C is the third glyph and still takes its own tag.
+			Assert.Equal("AB C", label.m_DefaultText);
 			Color[] colours = MeshOf(label).colors;
 			Assert.Equal(Color.white, colours[0]);
 			Assert.Equal(new Color(1, 0, 0, 1), colours[4]);
 			Assert.Equal(new Color(0, 1, 0, 1), colours[8]);
+
+			// SetText with a longer tagged text colours it by its own tags.
+			Message(label, "SetText", "C[#0,0,255#]AB A").Send(null);
+			colours = MeshOf(label).colors;
+			Assert.Equal(16, colours.Length);
+			Assert.Equal(Color.white, colours[0]);
+			Assert.Equal(new Color(0, 0, 1, 1), colours[12]);
 		}
 
 		[Fact]
