@@ -150,6 +150,11 @@ public class CGameScene
 		ball.m_Number = number;
 		ball.m_Highlight = highlight;
 		ball.m_Manager = manager;
+		// DrawBall hides the drawn ball; its draw messages bring each layer back to full alpha.
+		foreach (CSpriteQuad layer in new[] { shadow, ballSprite, number, highlight })
+		{
+			ball.m_OnDrawMessages.Add(Message(layer, "SetAlpha", "1"));
+		}
 		manager.m_BallPrefab = prefab;
 		Make("BallObjects", root).AddComponent<CBallObjects>().m_BallPrefab = prefab;
 

@@ -104,6 +104,16 @@ namespace Games.Tests
 			}
 		}
 
+		/// <summary>Every vertex of the ball's four sprite layers is drawn at full alpha.</summary>
+		private static void AssertDrawnAtFullAlpha(GameObject _ball)
+		{
+			CBall ball = _ball.GetComponent<CBall>();
+			foreach (CSpriteQuad layer in new[] { ball.m_Shadow, ball.m_Ball, ball.m_Number, ball.m_Highlight })
+			{
+				Assert.All(layer.m_InternalQuadData.m_GameObject.GetComponent<MeshFilter>().sharedMesh.colors, c => Assert.Equal(1f, c.a));
+			}
+		}
+
 		[Fact]
 		public void DrawingMovesTheNextBallToTheHoleAndEarlierOnesIntoTheTubeNewestFirst()
 		{
@@ -123,6 +133,7 @@ namespace Games.Tests
 				Assert.Equal(i == 48 ? "ALL DRAWN" : string.Empty, scene.m_AllDrawnLabel.m_DefaultText);
 				Assert.False(manager.m_PressButtonOn.activeSelf);
 				Assert.True(manager.m_PressButtonOff.activeSelf);
+				AssertDrawnAtFullAlpha(ball);
 
 				// The tube shows the earlier draws, newest in slot 0; older ones are hidden.
 				for (int d = 0; d < i; ++d)
@@ -132,6 +143,7 @@ namespace Games.Tests
 					if (slot < 8)
 					{
 						Assert.Equal(manager.m_TubeBallCenters[slot].transform.position, drawn[d].transform.position);
+						AssertDrawnAtFullAlpha(drawn[d]);
 					}
 				}
 
