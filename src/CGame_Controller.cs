@@ -182,6 +182,7 @@ public class CGame_Controller : MonoBehaviour
 		
 		// Create the Input Systems
 		TouchInput();
+		MouseInput();
 	}
 	
 	/// <summary>
@@ -191,8 +192,6 @@ public class CGame_Controller : MonoBehaviour
 	{
 		// All from call backs/delegates. Set bSwipe to whether out click is related to a 'swipe' or a 'drag'
 		m_pTouchInput = new TouchInput();
-		// Only touch input is set up; MouseInput is never called here, so m_pMouseInput stays
-		// null.
 		if( m_pTouchInput != null )
 		{
 			m_pTouchInput.pressDelegate						+= Pressing;

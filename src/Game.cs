@@ -337,7 +337,8 @@ public class Game : MonoBehaviour
 			
 			if( CGame_Controller.Instance != null )
 			{
-				if( CGame_Controller.Instance.Touch != null )
+				// While the disable-click timer runs, no clicks are dispatched.
+				if( CGame_Controller.Instance.Touch != null && m_DisableClickTimer <= 0.0f )
 				{
 					if( CGame_Controller.Instance.Touch != null )
 					{

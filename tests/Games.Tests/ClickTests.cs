@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -13,24 +12,6 @@ namespace Games.Tests
 
 		void Clicked(string _arguments) { m_Clicks.Add(_arguments); }
 		void ProcessClicks(RaycastHit _hit) { m_Hits.Add(_hit); }
-	}
-
-	/// <summary>Calls MouseInput.CheckForInput on the controller's slots before the controller's Update, as the controller would.</summary>
-	public class MouseDriver : MonoBehaviour
-	{
-		public MouseInput m_Input;
-		private ArrayList m_Slots;
-
-		void FixedUpdate()
-		{
-			if (m_Slots == null)
-			{
-				m_Slots = new ArrayList();
-				for (int i = 0; i < 10; ++i) m_Slots.Add(CGame_Controller.Instance.TouchData(i));
-			}
-			CGame_Controller.CTouch touch = null;
-			m_Input.CheckForInput(ref touch, ref m_Slots, CGame_Controller.Instance.AllowSwipe);
-		}
 	}
 
 	public class ClickTests : SceneTest
@@ -131,6 +112,14 @@ namespace Games.Tests
 			Message(button, "ForceClick").Send(null);
 			Tap(0, 0);
 			Assert.Equal(2, m_Recorder.m_Clicks.Count);
+
+			// Game's own timer, as a chained dialog sets it, holds back every click.
+			Message(m_Game, "DisableClickTimer", "0.3").Send(null);
+			Tap(0, 0);
+			Assert.Equal(2, m_Recorder.m_Clicks.Count);
+			Engine.Run(0.3f);
+			Tap(0, 0);
+			Assert.Equal(3, m_Recorder.m_Clicks.Count);
 		}
 
 		[Theory]
@@ -171,10 +160,6 @@ namespace Games.Tests
 		public void MouseFillsTheFirstSlotAsAFinger()
 		{
 			Button("B", _ButtonType.Single, Vector3.zero);
-			MouseDriver driver = Make("Mouse", m_Root).AddComponent<MouseDriver>();
-			driver.m_Input = new MouseInput();
-			driver.m_Input.pressDelegate += m_Controller.Pressing;
-			driver.m_Input.releasedDelegate += m_Controller.Released;
 			Play(6);
 
 			for (int i = 0; i < 3; ++i)
