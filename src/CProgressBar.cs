@@ -38,7 +38,6 @@ public class CProgressBar : MonoBehaviour
     /// <param name="_arguments">Arguments.</param>
 	public void ResetValue(string _arguments)
 	{
-		m_Initialised = false;
 		m_SentMinMessages = false;
 		// Refills the bar to its maximum and arms the min message again, but not the max one.
 		m_Value = m_MinMaxValues.y;
@@ -160,7 +159,8 @@ public class CProgressBar : MonoBehaviour
     /// </summary>
 	private void FixedUpdate()
 	{
-		if (m_Bar != null)
+		// The bar is read once its sprite has finished its first builds, which would overwrite it.
+		if (m_Bar != null && m_Bar.IsIntialised)
 		{
 			if (m_Initialised == false)
 			{
@@ -194,11 +194,6 @@ public class CProgressBar : MonoBehaviour
 			if (m_Dirty == false)
 			{
 				return;
-			}
-			
-			if (m_OriginalOffset.x == 0 && m_OriginalOffset.y == 0)
-			{
-				m_OriginalOffset = m_Bar.m_Transforms.m_OffsetPosition;
 			}
 			
 			m_CalculatedStartPosition = m_OriginalOffset;

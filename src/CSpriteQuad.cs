@@ -225,10 +225,8 @@ void Start() {
       if (m_InternalQuadData != null) {
         // Update the position if it is moving freely (A bit laggy, not a fan but seems to fix the issue)
         if (m_InternalQuadData.m_Dirty == true) {
-          // Follows this transform only while flagged dirty, so a quad moved elsewhere is resynced
-          // once per dirty flag.
-          m_InternalQuadData.m_Position = transform.position + m_Transforms.m_OffsetPosition;
-          m_InternalQuadData.m_Dirty = false;
+          // A changed quad is placed again and its mesh rebuilt from its data.
+          RebuildFromQuadData();
         }
       }
 
@@ -241,6 +239,7 @@ void Start() {
   public void SetScale(float _scale) {
     m_InternalQuadData.m_Dirty = true;
     m_Transforms.m_ScaleOverride = _scale;
+    UpdateSize();
   }
 
   public void DisableClick(string _arguments) {
@@ -335,6 +334,14 @@ void Start() {
 
     UpdateSize();
 
+    RebuildFromQuadData();
+  }
+
+  /// <summary>
+  /// Places the quad's object by its anchor and origin and rebuilds its mesh from the quad data, so
+  /// a size or offset changed since is drawn.
+  /// </summary>
+  private void RebuildFromQuadData() {
     if (m_Axis == enums._DIRECTION.Billboard && m_Origin == enums._ORIGIN.WorldSpace) {
       m_InternalQuadData.m_GameObject.transform.LookAt(m_InternalQuadData.m_GameObject.transform.position - (Game.Instance.m_Camera3DComponent.transform.rotation * Vector3.back), Game.Instance.m_Camera3DComponent.transform.rotation * Vector3.up);
     }

@@ -485,6 +485,7 @@ public class UIQuadObject
     public void SetSize(Vector2 _size) {
         m_RenderedSize = _size;
         m_OriginalSize = _size;
+        m_Dirty = true;
     }
     
     /************************************************************************/

@@ -28,22 +28,27 @@ namespace Games.Tests
 			Engine.Frames(6);
 		}
 
+		/// <summary>Sends the message; the bar takes it in one frame and is drawn in the next.</summary>
 		private void Send(string _method, string _arguments = "")
 		{
 			Message(m_Progress, _method, _arguments).Send(null);
-			Engine.Frames(1);
+			Engine.Frames(2);
 		}
 
-		/// <summary>The bar is _width x 20 and its centre sits _width / 2 right of the bar's left end (-90).</summary>
+		/// <summary>The bar is _width x 20 and its centre sits _width / 2 right of the bar's left end (-90), as drawn.</summary>
 		private void Width(float _width)
 		{
 			Near(new Vector3(_width, 20, 0), m_Bar.m_InternalQuadData.m_RenderedSize);
 			Near(new Vector3(-90 + _width / 2, 5, 0), m_Bar.m_Transforms.m_OffsetPosition);
+			Bounds drawn = m_Bar.m_ActualGameObject.GetComponent<Renderer>().bounds;
+			Near(new Vector3(_width, 20, 0), drawn.size);
+			Near(new Vector3(-90 + _width / 2, 5, 0), drawn.center);
 		}
 
 		[Fact]
 		public void SetAddAndDeductSizeTheBarAndSendEachLimitOnce()
 		{
+			Width(100);
 			Send("Set", "25");
 			Width(50);
 			Send("Add", "30");
@@ -61,6 +66,24 @@ namespace Games.Tests
 			Width(200);
 			Send("Deduct", "100");
 			Assert.Equal(new List<string> { "max", "min", "min" }, m_Probe.m_Hits);
+		}
+
+		[Fact]
+		public void ABarOfItsImageSizeWithNoOffsetKeepsItsLeftEndThroughAReset()
+		{
+			CSpriteQuad bar = Quad("Plain", "bar.png", enums._ORIGIN.ScreenPosition);
+			CProgressBar progress = Make("PlainProgress", m_Root).AddComponent<CProgressBar>();
+			progress.m_Bar = bar;
+			progress.m_Value = 100;
+			Engine.Frames(8);
+			Message(progress, "Set", "25").Send(null);
+			Engine.Frames(2);
+			Message(progress, "ResetValue").Send(null);
+			Engine.Frames(2);
+			// The image is 100 wide, so the full bar spans -50 to 50.
+			Bounds drawn = bar.m_ActualGameObject.GetComponent<Renderer>().bounds;
+			Near(new Vector3(100, 10, 0), drawn.size);
+			Near(Vector3.zero, drawn.center);
 		}
 
 		[Fact]

@@ -170,6 +170,10 @@ namespace Games.Tests
 			Assert.Equal(new Color(1, 0, 0, 0.5f), colour);
 			Message(btn, "SetAlpha", "0.25").Send(null);
 			Assert.Equal(0.25f, btn.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.colors[3].a);
+			// A new scale is drawn from the next frame: (64, 40) at half size, turned a quarter.
+			btn.SetScale(0.5f);
+			Engine.Frame();
+			Near(new Vector3(20, 32, 0), BoundsOf(btn).size);
 
 			// Packed at 90 degrees: trim 16x48 shows as 48x16.
 			Assert.Equal(new Vector3(48, 16, 0), BoundsOf(tall).size);
