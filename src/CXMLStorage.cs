@@ -290,18 +290,18 @@ public class CXMLStorage : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Searches from the remembered index to the end, then wraps to the start, so calling again
-	/// with _continue true returns the same node rather than the next one with that name. A miss
-	/// resets the index to 0.
+	/// With _continue true, searches after the remembered index to the end, then wraps to the start
+	/// and back to that index, so it returns the next node with that name. A miss resets the index
+	/// to 0.
 	/// </summary>
 	public XmlNode FindData(int _groupId, string _name, bool _continue)
 	{
 		if(!_continue)
 		{
-			m_Groups[_groupId].ContinueNodeId = 0;
+			m_Groups[_groupId].ContinueNodeId = -1;
 		}
 		
-		for(int i = m_Groups[_groupId].ContinueNodeId; i < m_Groups[_groupId].m_Node.ChildNodes.Count; ++ i)
+		for(int i = m_Groups[_groupId].ContinueNodeId + 1; i < m_Groups[_groupId].m_Node.ChildNodes.Count; ++ i)
 		{
 			XmlNode nodeTemp = m_Groups[_groupId].m_Node.ChildNodes[i];
 			if(nodeTemp.Name == _name)
@@ -311,7 +311,7 @@ public class CXMLStorage : MonoBehaviour
 			}
 		}
 		
-		for(int i = 0; i < m_Groups[_groupId].ContinueNodeId; ++ i)
+		for(int i = 0; i <= m_Groups[_groupId].ContinueNodeId; ++ i)
 		{
 			XmlNode nodeTemp = m_Groups[_groupId].m_Node.ChildNodes[i];
 			if(nodeTemp.Name == _name)

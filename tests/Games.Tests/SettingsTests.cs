@@ -78,10 +78,11 @@ namespace Games.Tests
 				group.AppendChild(group.OwnerDocument.CreateElement(name));
 			}
 
-			// A continued search starts where the last match was found.
+			// A continued search starts after the last match and wraps to the start.
 			Assert.Same(group.ChildNodes[0], storage.FindData(0, "a", false));
 			Assert.Same(group.ChildNodes[1], storage.FindData(0, "b", true));
 			Assert.Same(group.ChildNodes[2], storage.FindData(0, "a", true));
+			Assert.Same(group.ChildNodes[0], storage.FindData(0, "a", true));
 			Assert.Null(storage.FindData(0, "c", true));
 			Assert.Equal(0, storage.m_Groups[0].ContinueNodeId);
 
