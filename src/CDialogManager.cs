@@ -258,8 +258,8 @@ public class CDialogManager : MonoBehaviour {
 							}
 
 							// Passing show rules open the dialog even after its limit reaches 0.
-							// The count still goes down, so an unlimited -1 becomes -2 and stays
-							// unlimited.
+							// The count goes down only while above 0, so a spent 0 stays 0 and an
+							// unlimited -1 stays -1.
 							if (m_DialogData[i].m_MaxTimesOpened != 0 || _forceopen == true) {
 								for (int j=0; j<m_DialogData[i].m_DialogObjects.Count; j++) {
 									m_DialogData[i].m_DialogObjects[j].SetActive(true);
@@ -271,7 +271,7 @@ public class CDialogManager : MonoBehaviour {
 									m_OpenDialogList.Add(m_DialogData[i]);
 								}
 								
-								m_DialogData[i].m_MaxTimesOpened--;
+								if (m_DialogData[i].m_MaxTimesOpened > 0) m_DialogData[i].m_MaxTimesOpened--;
 								
 								// Saved right away, so the new count holds even if the app closes
 								// while the dialog is open.

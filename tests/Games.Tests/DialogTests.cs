@@ -128,6 +128,7 @@ namespace Games.Tests
 
 			Assert.Equal(_opens, m_Rate.activeSelf);
 			Assert.Equal(_opens, m_Manager.IsDialogOpen);
+			Assert.Equal("0,", PlayerPrefs.GetString("dialogmanager"));
 		}
 
 		[Fact]
