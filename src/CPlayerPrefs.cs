@@ -104,13 +104,12 @@ public class CPlayerPrefs : MonoBehaviour
 				}
 				else
 				{
-					// Retrieve int and convert to string.
-					m_Data[i].m_Value = GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString();
+					// Retrieve the value by its type, as a string.
+					m_Data[i].m_Value = m_Data[i].m_Type == _Type._Int ? GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString() : GetKeyValue( m_Data[i].m_ValueLabel );
 				}
 			}
 			
-			// Saving reloads every entry as a string, which overwrites the int values read just
-			// above.
+			// Saving reloads every entry by its type.
 			SaveOverride();	
 			m_IsDataLoaded = true;
 		}
@@ -159,14 +158,14 @@ public class CPlayerPrefs : MonoBehaviour
 	}
 
 	/// <summary>
-	/// String reads return "" for keys stored as ints.
+	/// Reads each entry back by its type, as a string.
 	/// </summary>
 	private void Reload()
 	{
 		// Reload local values
 		for ( int i = 0; i < m_Data.Count; ++ i )
 		{
-			m_Data[i].m_Value = GetKeyValue( m_Data[i].m_ValueLabel );
+			m_Data[i].m_Value = m_Data[i].m_Type == _Type._Int ? GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString() : GetKeyValue( m_Data[i].m_ValueLabel );
 		}
 	}
 	
@@ -191,8 +190,8 @@ public class CPlayerPrefs : MonoBehaviour
 		{
 			if ( KeyExists( m_Data[i].m_ValueLabel ) )
 			{
-				// Retrieve int and convert to string.
-				m_Data[i].m_Value = GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString();
+				// Retrieve the value by its type, as a string.
+				m_Data[i].m_Value = m_Data[i].m_Type == _Type._Int ? GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString() : GetKeyValue( m_Data[i].m_ValueLabel );
 			}
 		}
 	}

@@ -136,6 +136,7 @@ namespace Games.Tests
 
 			// An existing key keeps its saved value; UpdateData reads the ints back into the list.
 			Assert.Equal(12, PlayerPrefs.GetInt("coins"));
+			Assert.Equal(new[] { "12", PlayerPrefs.GetString("playername") }, prefs.m_Data.Select(d => d.m_Value));
 			prefs.UpdateData();
 			Assert.Equal("12", prefs.m_Data[0].m_Value);
 
