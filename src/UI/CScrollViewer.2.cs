@@ -52,6 +52,11 @@ namespace UI
 		private UnityEngine.Vector3 m_CurrentPosition = UnityEngine.Vector3.zero;
 		private int m_InternalColumnCount = 0;
 		private UnityEngine.Vector3 m_StoredScrollPosition = UnityEngine.Vector3.zero;
+		/// <summary>
+		/// World point of the first touch in the previous frame, so a drag moves the offset by the
+		/// distance the touch moved since then.
+		/// </summary>
+		private UnityEngine.Vector3 m_PreviousTouchPosition = UnityEngine.Vector3.zero;
 
 		private Camera m_InternalCamera = null;
 		/// <summary>
@@ -109,9 +114,26 @@ namespace UI
 				return;
 			}
 			
-			if (Util.IsClickWithinArea(CGame_Controller.Instance.ConvertedPos[0], m_TouchArea.m_InternalQuadData.m_GameObject))
+			// The first frame of a touch (still Pressing) only records its point, so a new touch
+			// does not jump by the distance from where the last one ended.
+			if (Util.IsClickWithinArea(CGame_Controller.Instance.ConvertedPos[0], m_TouchArea.m_InternalQuadData.m_GameObject) &&
+			    CGame_Controller.Instance.Touch.m_PrevState == CGame_Controller._STATE.Swiping)
 			{
+				UnityEngine.Vector3 _moved = CGame_Controller.Instance.ConvertedPos[0] - m_PreviousTouchPosition;
+				
+				if (m_ScrollDirection == enums._DIRECTION.Vertical)
+				{
+					m_OffsetPosition.y += _moved.y;
+				}
+				else if (m_ScrollDirection == enums._DIRECTION.Horizontal)
+				{
+					m_OffsetPosition.x += _moved.x;
+				}
+				
+				UpdateScrollViewItems();
 			}
+			
+			m_PreviousTouchPosition = CGame_Controller.Instance.ConvertedPos[0];
 		}
 		
 		/// <summary>
