@@ -134,6 +134,17 @@ namespace Games.Tests
 			m_Viewer.m_OffsetPosition = new Vector3(0, -100, 0);
 			Engine.Frames(40);
 			Assert.Equal(0.0f, m_Viewer.m_OffsetPosition.y, 1);
+
+			// A touch dragged up 200 inside the area carries the items up with it, not sideways,
+			// then they snap back.
+			Finger(TouchPhase.Began, 150, -100);
+			Finger(TouchPhase.Moved, 100, 0);
+			Finger(TouchPhase.Moved, 50, 100);
+			Assert.Equal(200.0f, m_Viewer.m_Items[0].transform.localPosition.y, 0);
+			Assert.Equal(0.0f, m_Viewer.m_Items[0].transform.localPosition.x);
+			Finger(TouchPhase.Ended, 50, 100);
+			Engine.Frames(40);
+			Assert.Equal(40.0f, m_Viewer.m_Items[0].transform.localPosition.y, 0);
 		}
 
 		[Fact]
