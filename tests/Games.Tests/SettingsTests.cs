@@ -134,11 +134,11 @@ namespace Games.Tests
 			prefs.m_Data.Add(new CPlayerPrefs.CUserData { m_Type = CPlayerPrefs._Type._Int, m_ValueLabel = "coins", m_Value = "5" });
 			Engine.Frame();
 
-			// An existing key keeps its saved value; UpdateData reads the ints back into the list.
+			// An existing key keeps its saved value; UpdateData reads each entry back by its type.
 			Assert.Equal(12, PlayerPrefs.GetInt("coins"));
 			Assert.Equal(new[] { "12", PlayerPrefs.GetString("playername") }, prefs.m_Data.Select(d => d.m_Value));
 			prefs.UpdateData();
-			Assert.Equal("12", prefs.m_Data[0].m_Value);
+			Assert.Equal(new[] { "12", PlayerPrefs.GetString("playername") }, prefs.m_Data.Select(d => d.m_Value));
 
 			prefs.AddData("name", "bob");
 			prefs.AddData("name", "sue");
