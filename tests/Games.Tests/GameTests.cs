@@ -153,6 +153,10 @@ namespace Games.Tests
 				Assert.Equal(i < 48, manager.m_PressButtonOn.activeSelf);
 			}
 			Assert.Equal(Enumerable.Range(1, 49), drawn.Select(b => b.GetComponent<CBall>().m_ActualNumber).OrderBy(n => n));
+
+			// Quitting the finished round clears the "ALL DRAWN" label from the screen.
+			CGameScene.Tap(CGameScene.QuitButton);
+			Assert.Empty(scene.m_AllDrawnLabel.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.vertices);
 		}
 
 		[Fact]
