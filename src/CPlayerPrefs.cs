@@ -105,7 +105,7 @@ public class CPlayerPrefs : MonoBehaviour
 				else
 				{
 					// Retrieve the value by its type, as a string.
-					m_Data[i].m_Value = m_Data[i].m_Type == _Type._Int ? GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString() : GetKeyValue( m_Data[i].m_ValueLabel );
+					m_Data[i].m_Value = ReadValue( m_Data[i] );
 				}
 			}
 			
@@ -158,6 +158,14 @@ public class CPlayerPrefs : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The saved value of an entry, read by its type, as a string.
+	/// </summary>
+	private string ReadValue( CUserData _data )
+	{
+		return _data.m_Type == _Type._Int ? GetKeyValueInt( _data.m_ValueLabel ).ToString() : GetKeyValue( _data.m_ValueLabel );
+	}
+
+	/// <summary>
 	/// Reads each entry back by its type, as a string.
 	/// </summary>
 	private void Reload()
@@ -165,7 +173,7 @@ public class CPlayerPrefs : MonoBehaviour
 		// Reload local values
 		for ( int i = 0; i < m_Data.Count; ++ i )
 		{
-			m_Data[i].m_Value = m_Data[i].m_Type == _Type._Int ? GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString() : GetKeyValue( m_Data[i].m_ValueLabel );
+			m_Data[i].m_Value = ReadValue( m_Data[i] );
 		}
 	}
 	
@@ -191,7 +199,7 @@ public class CPlayerPrefs : MonoBehaviour
 			if ( KeyExists( m_Data[i].m_ValueLabel ) )
 			{
 				// Retrieve the value by its type, as a string.
-				m_Data[i].m_Value = m_Data[i].m_Type == _Type._Int ? GetKeyValueInt( m_Data[i].m_ValueLabel ).ToString() : GetKeyValue( m_Data[i].m_ValueLabel );
+				m_Data[i].m_Value = ReadValue( m_Data[i] );
 			}
 		}
 	}
