@@ -237,7 +237,6 @@ void Start() {
 
   #region Setters
   public void SetScale(float _scale) {
-    m_InternalQuadData.m_Dirty = true;
     m_Transforms.m_ScaleOverride = _scale;
     UpdateSize();
   }
