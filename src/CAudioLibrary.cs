@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 public class CAudioLibrary : MonoBehaviour
 {
@@ -266,9 +267,8 @@ public class CAudioLibrary : MonoBehaviour
 
                 bool loop = Util.ParseBool(args[1]);
                 bool autoplay = Util.ParseBool(args[2]);
-                // Uses the current culture's number format, so a decimal point may not parse in
-                // every locale.
-                float volume = float.Parse(args[3]);
+                // The volume is a dotted decimal, whatever the device's locale.
+                float volume = float.Parse(args[3], CultureInfo.InvariantCulture);
 
                 if (args.Length == 5)
                 {
@@ -480,7 +480,7 @@ public class CAudioLibrary : MonoBehaviour
 			
             CModifier mod = new CModifier();
             mod.m_Type = _ModifierType.StopAndDelete;
-            mod.m_Timer = float.Parse(args[2]);
+            mod.m_Timer = float.Parse(args[2], CultureInfo.InvariantCulture);
 
             mod.DeleteWhenFinished = 1;
             mod.InitialValues = Vector4.zero;
@@ -508,8 +508,8 @@ public class CAudioLibrary : MonoBehaviour
 
             CModifier mod = new CModifier();
             mod.m_Type = _ModifierType.Fade;
-            mod.m_Timer = float.Parse(args[2]);
-            mod.m_Value.x = float.Parse(args[3]);
+            mod.m_Timer = float.Parse(args[2], CultureInfo.InvariantCulture);
+            mod.m_Value.x = float.Parse(args[3], CultureInfo.InvariantCulture);
             mod.InitialValues = new Vector4(sound.Source.volume, 0.0f, 0.0f, 0.0f);
             mod.InitialTimer = mod.m_Timer;
 
@@ -544,7 +544,7 @@ public class CAudioLibrary : MonoBehaviour
 
         if (sound != null)
         {
-            sound.Source.volume = float.Parse(args[1]) * m_GlobalMusicVolume;
+            sound.Source.volume = float.Parse(args[1], CultureInfo.InvariantCulture) * m_GlobalMusicVolume;
             sound.OriginalVolume = sound.Source.volume;
         }
     }

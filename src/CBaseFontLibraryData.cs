@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 [Serializable]
 public class CBaseFontLibraryData
@@ -245,19 +246,18 @@ public class CBaseFontLibraryData
 			// The vertical offset is optional and defaults to 0.
 			if ( eachCharacter.Attributes["offset"] != null )
 			{
-				// float.Parse uses the current culture, so decimal commas in some locales change
-				// how these values parse.
-				nOffsetY = float.Parse(eachCharacter.Attributes["offset"].InnerText);
+				// The file's decimals use a point, whatever the device's locale.
+				nOffsetY = float.Parse(eachCharacter.Attributes["offset"].InnerText, CultureInfo.InvariantCulture);
 			}
 			string nUV = eachCharacter.Attributes["uv"].InnerText;
 			// The uv attribute holds four comma-separated values: left, top, right, bottom.
 			string[] nUVs = nUV.Split(","[0]);
-			lLetter.Left = float.Parse(nUVs[0]);
+			lLetter.Left = float.Parse(nUVs[0], CultureInfo.InvariantCulture);
 			// Top and bottom are flipped with 1 - v to turn the file's top-down values into
 			// Unity's bottom-up texture coordinates; 0.25 becomes 0.75.
-			lLetter.Top = 1.0f - float.Parse(nUVs[1]);
-			lLetter.Right = float.Parse(nUVs[2]);
-			lLetter.Bottom = 1.0f - float.Parse(nUVs[3]);
+			lLetter.Top = 1.0f - float.Parse(nUVs[1], CultureInfo.InvariantCulture);
+			lLetter.Right = float.Parse(nUVs[2], CultureInfo.InvariantCulture);
+			lLetter.Bottom = 1.0f - float.Parse(nUVs[3], CultureInfo.InvariantCulture);
 			lLetter.Offset = new Vector2(0, nOffsetY);
 			m_LetterData.Add(lLetter);
 			

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Globalization;
 
 #region DialogManager
 /// <summary>
@@ -393,10 +394,10 @@ public class CDialogManager : MonoBehaviour {
 		// Should we open another dialog after a few seconds (chaining dialogs together)....
 		m_DialogToOpenNext = Find(_arguments2[0]);
 		if (m_DialogToOpenNext != null) {
-			m_ShowDialogTimer = float.Parse(_arguments2[1]);
+			m_ShowDialogTimer = float.Parse(_arguments2[1], CultureInfo.InvariantCulture);
 			// Ignores the open list, so a chained dialog can be queued even when nothing was
 			// closed.
-			Game.Instance.DisableClickTimer(m_ShowDialogTimer.ToString());
+			Game.Instance.DisableClickTimer(m_ShowDialogTimer.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 	

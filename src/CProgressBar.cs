@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class CProgressBar : MonoBehaviour
@@ -50,8 +51,8 @@ public class CProgressBar : MonoBehaviour
     /// <param name="_arguments">Arguments.</param>
 	public void Deduct(string _arguments)
 	{
-		// float.Parse uses the current culture and throws on text it cannot parse.
-		float _tmp = float.Parse(_arguments);
+		// Reads a dotted decimal in any locale; throws on text it cannot parse.
+		float _tmp = float.Parse(_arguments, CultureInfo.InvariantCulture);
 		m_Value -= _tmp;
 		m_Dirty = true;
 	}
@@ -62,7 +63,7 @@ public class CProgressBar : MonoBehaviour
     /// <param name="_arguments">Arguments.</param>
 	public void Add(string _arguments)
 	{
-		float _tmp = float.Parse(_arguments);
+		float _tmp = float.Parse(_arguments, CultureInfo.InvariantCulture);
 		m_Value += _tmp;
 		m_Dirty = true;
 	}
@@ -73,7 +74,7 @@ public class CProgressBar : MonoBehaviour
     /// <param name="_arguments">Arguments.</param>
 	public void Set(string _arguments)
 	{
-		float _tmp = float.Parse(_arguments);
+		float _tmp = float.Parse(_arguments, CultureInfo.InvariantCulture);
 		m_Value = _tmp;
 		m_Dirty = true;
 	}
@@ -98,9 +99,9 @@ public class CProgressBar : MonoBehaviour
 	public void SetValueAndMinMaxValues(string _arguments)
 	{
 		string[] _split = _arguments.Split(',');
-		m_Value = float.Parse(_split[0]);
-		m_MinMaxValues.x = float.Parse(_split[1]);
-		m_MinMaxValues.y = float.Parse(_split[2]);
+		m_Value = float.Parse(_split[0], CultureInfo.InvariantCulture);
+		m_MinMaxValues.x = float.Parse(_split[1], CultureInfo.InvariantCulture);
+		m_MinMaxValues.y = float.Parse(_split[2], CultureInfo.InvariantCulture);
 		
 		if (m_Label != null)
 		{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Scales a quad or its transform along a curve, times m_Scale, after an optional start delay.
@@ -49,7 +50,7 @@ public class CScaleAnim : MonoBehaviour
     {
         // Throws on text that is not a number; the value is multiplied by m_Scale, e.g. "2" with
         // scale 0.5 gives 1.
-        float actualScale = float.Parse(_arguments) * m_Scale;
+        float actualScale = float.Parse(_arguments, CultureInfo.InvariantCulture) * m_Scale;
 
         if (m_ModifyVertexBuffer == false)
         {

@@ -47,7 +47,7 @@ public class CSound : MonoBehaviour {
 		if (m_AutoPlay) _s+="1,";
 		else _s+="0,";
 		
-		_s+= m_Volume.ToString();
+		_s+= m_Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		CAudioLibrary.Instance.Play(_s);
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Per-sprite colour, optional material and alpha ceiling; a non-null material forces a unique quad
@@ -243,7 +244,7 @@ void Start() {
 
   public void DisableClick(string _arguments) {
     // Throws FormatException if the argument is not a parseable float.
-    m_ButtonData.m_DisableClickTimer = float.Parse(_arguments);
+    m_ButtonData.m_DisableClickTimer = float.Parse(_arguments, CultureInfo.InvariantCulture);
   }
   #endregion
 
@@ -505,7 +506,7 @@ void Start() {
   }
 
   public void SetAlpha(string _arguments) {
-    float _alpha = float.Parse(_arguments);
+    float _alpha = float.Parse(_arguments, CultureInfo.InvariantCulture);
     m_ColourAndMaterial.m_Colour.a = _alpha;
     m_InternalQuadData.SetAlpha(_alpha);
   }

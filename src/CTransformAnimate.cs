@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Animates a transform with the provided curves.
@@ -85,7 +86,7 @@ public class CTransformAnimate : MonoBehaviour
   }
 
   public void SetScale(string _arguments) {
-    m_Scale = float.Parse(_arguments);
+    m_Scale = float.Parse(_arguments, CultureInfo.InvariantCulture);
   }
 
   public void Play(string _arguments) {

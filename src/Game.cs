@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Game.
@@ -499,8 +500,8 @@ public class Game : MonoBehaviour
 	/// <param name="_arguments">Arguments.</param>
 	public void DisableClickTimer( string _arguments )
 	{
-		// float.Parse uses the current culture and throws on text that is not a number.
-		float timer = float.Parse( _arguments );
+		// Reads a dotted decimal in any locale; throws on text that is not a number.
+		float timer = float.Parse( _arguments, CultureInfo.InvariantCulture );
 		m_DisableClickTimer = timer;
 	}
 	

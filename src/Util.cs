@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Xml;
 using System.Reflection;
 using fenrolio;
+using System.Globalization;
 
 /// <summary>
 /// Static helpers only; every member is static and no state is kept.
@@ -49,11 +50,11 @@ public class Util
     public static Vector2 Parse2(string text)
     {
         // Parse2, Parse3, Parse4 and ParseRect need at least that many comma fields or indexing
-        // throws; extra fields are ignored. float.Parse uses the current culture and throws on bad
-        // text. "1.5,2" gives (1.5, 2).
+        // throws; extra fields are ignored. Values are dotted decimals in any locale; bad text
+        // throws. "1.5,2" gives (1.5, 2).
         String[] valuearray = text.Split(",".ToCharArray());
 
-        return new Vector2(float.Parse(valuearray[0]), float.Parse(valuearray[1]));
+        return new Vector2(float.Parse(valuearray[0], CultureInfo.InvariantCulture), float.Parse(valuearray[1], CultureInfo.InvariantCulture));
     }
 
     /**
@@ -63,7 +64,7 @@ public class Util
     {
         String[] valuearray = text.Split(",".ToCharArray());
 
-        return new Vector3(float.Parse(valuearray[0]), float.Parse(valuearray[1]), float.Parse(valuearray[2]));
+        return new Vector3(float.Parse(valuearray[0], CultureInfo.InvariantCulture), float.Parse(valuearray[1], CultureInfo.InvariantCulture), float.Parse(valuearray[2], CultureInfo.InvariantCulture));
     }
 
     /**
@@ -73,7 +74,7 @@ public class Util
     {
         String[] valuearray = text.Split(",".ToCharArray());
 
-        return new Vector4(float.Parse(valuearray[0]), float.Parse(valuearray[1]), float.Parse(valuearray[2]), float.Parse(valuearray[3]));
+        return new Vector4(float.Parse(valuearray[0], CultureInfo.InvariantCulture), float.Parse(valuearray[1], CultureInfo.InvariantCulture), float.Parse(valuearray[2], CultureInfo.InvariantCulture), float.Parse(valuearray[3], CultureInfo.InvariantCulture));
     }
 
     /**
@@ -84,7 +85,7 @@ public class Util
         String[] valuearray = text.Split(",".ToCharArray());
 
         // Field order is x, y, width, height.
-        return new Rect(float.Parse(valuearray[0]), float.Parse(valuearray[1]), float.Parse(valuearray[2]), float.Parse(valuearray[3]));
+        return new Rect(float.Parse(valuearray[0], CultureInfo.InvariantCulture), float.Parse(valuearray[1], CultureInfo.InvariantCulture), float.Parse(valuearray[2], CultureInfo.InvariantCulture), float.Parse(valuearray[3], CultureInfo.InvariantCulture));
     }
 
     /**

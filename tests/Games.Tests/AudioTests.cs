@@ -43,6 +43,8 @@ namespace Games.Tests
 		[Fact]
 		public void SoundsPlayFromTheLibraryAndOneShotsAreDropped()
 		{
+			// Volumes are passed and read as dotted decimals in a comma-decimal locale too.
+			UseCommaDecimals();
 			CSound jukebox = null;
 			Build(root =>
 			{

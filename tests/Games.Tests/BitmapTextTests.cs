@@ -41,6 +41,8 @@ namespace Games.Tests
 		public void LabelLaysOutItsTextAndSetTextChangesIt()
 		{
 			CBaseBitmapFont label = Label("AB", new Vector3(100, 50, 0));
+			// The font file's decimals read the same in a comma-decimal locale.
+			UseCommaDecimals();
 			Play(6);
 
 			Assert.Equal(new Vector3(100, 50, 0), label.m_ActualGameObject.transform.position);

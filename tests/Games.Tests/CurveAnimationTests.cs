@@ -14,9 +14,10 @@ namespace Games.Tests
 			CTransformAnimate anim = go.AddComponent<CTransformAnimate>();
 			anim.m_HorizontalAnimate = Line(0, 0, 1, 2);
 			anim.m_VerticalAnimate = Line(0, 0, 1, 1);
-			anim.m_Scale = 2;
 			anim.m_OnFinishedAnim = Hit("moved");
 			Start();
+			UseCommaDecimals();
+			Message(anim, "SetScale", "2.0").Send(null);
 			Message(anim, "Play").Send(null);
 			Engine.Run(0.5f);
 			Near(new Vector3(3, 2, 0), go.transform.localPosition);
@@ -77,6 +78,9 @@ namespace Games.Tests
 			Assert.Single(m_Probe.m_Hits);
 			Message(anim, "SetScale", "2").Send(null);
 			Near(32, BoundsOf(quad).size.x);
+			UseCommaDecimals();
+			Message(anim, "SetScale", "0.5").Send(null);
+			Near(8, BoundsOf(quad).size.x);
 		}
 
 		[Fact]

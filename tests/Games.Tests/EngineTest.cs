@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -14,6 +15,7 @@ namespace Games.Tests
 	public abstract class EngineTest : IDisposable
 	{
 		protected readonly string m_SaveFolder;
+		private readonly CultureInfo m_Culture = CultureInfo.CurrentCulture;
 
 		protected EngineTest()
 		{
@@ -44,8 +46,15 @@ namespace Games.Tests
 			return CGameScene.Message(_target, _method, _arguments, _type);
 		}
 
+		/// <summary>Runs the rest of the test in a locale whose decimal separator is a comma.</summary>
+		protected static void UseCommaDecimals()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		}
+
 		public void Dispose()
 		{
+			CultureInfo.CurrentCulture = m_Culture;
 			Engine.Reset();
 			try { Directory.Delete(m_SaveFolder, true); } catch (IOException) { }
 		}

@@ -168,6 +168,8 @@ namespace Games.Tests
 			Near(new Vector3(80, 128, 0), BoundsOf(btn).size);
 			Color colour = btn.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.colors[0];
 			Assert.Equal(new Color(1, 0, 0, 0.5f), colour);
+			// Message arguments are dotted decimals in any locale.
+			UseCommaDecimals();
 			Message(btn, "SetAlpha", "0.25").Send(null);
 			Assert.Equal(0.25f, btn.m_ActualGameObject.GetComponent<MeshFilter>().sharedMesh.colors[3].a);
 			// A new scale is drawn from the next frame: (64, 40) at half size, turned a quarter.
