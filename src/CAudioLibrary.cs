@@ -203,13 +203,14 @@ public class CAudioLibrary : MonoBehaviour
                         modifier.m_Timer = 0;
                         Util.ProcessMessages(ref modifier.m_OnModifierFinishMessages);
 
-                        // DeleteWhenFinished is a mode, not a flag: 1 stops the source and clears
-                        // Loop so the cleanup below releases it, 2 removes the modifier but leaves
-                        // the sound playing, any other value keeps both.
+                        // DeleteWhenFinished is a mode, not a flag: 1 stops the source, clears
+                        // Loop and marks it played so the cleanup below releases it, 2 removes the
+                        // modifier but leaves the sound playing, any other value keeps both.
                         if (modifier.DeleteWhenFinished == 1)
 						{
 							m_Sounds[i].Source.Stop();
 							m_Sounds[i].Loop = false;
+							m_Sounds[i].Playing = true;
 						}
 						
 						if (modifier.DeleteWhenFinished == 2)
@@ -220,9 +221,10 @@ public class CAudioLibrary : MonoBehaviour
 				    }
                 }
 
-			    // A sound that is neither playing nor looping is dropped, including one added with
-			    // autoplay off, which goes on the first tick after it is added.
-			    if (!m_Sounds[i].Source.isPlaying && !m_Sounds[i].Loop)
+			    // A sound that has played and is neither playing nor looping is dropped; one added
+			    // with autoplay off stays until its source is started.
+			    m_Sounds[i].Playing |= m_Sounds[i].Source.isPlaying;
+			    if (!m_Sounds[i].Source.isPlaying && !m_Sounds[i].Loop && m_Sounds[i].Playing)
                 {
                     DestroyImmediate(m_Sounds[i].Source);
                     m_Sounds.Remove(m_Sounds[i]);
@@ -281,6 +283,7 @@ public class CAudioLibrary : MonoBehaviour
 
                 sound.Source = gameObject.AddComponent<AudioSource>();
                 sound.Source.loop = loop;
+                sound.Source.clip = sound.Clip;
                 sound.LibraryItem = item;
 
 
@@ -304,7 +307,6 @@ public class CAudioLibrary : MonoBehaviour
 
                 if (autoplay && sound.Clip != null)
                 {
-                    sound.Source.clip = sound.Clip;
                     sound.Source.Play();
                 }
 
@@ -332,13 +334,13 @@ public class CAudioLibrary : MonoBehaviour
             sound.Source.volume = _volume*m_GlobalMusicVolume;
             sound.OriginalVolume = _volume*m_GlobalMusicVolume;
             sound.Source.loop = _loop;
+            sound.Source.clip = sound.Clip;
 
             sound.Name = _resource;
             sound.LibraryItem = null;
 
             if (_autoplay && sound.Clip != null)
             {
-                sound.Source.clip = sound.Clip;
                 sound.Source.Play();
             }
 

@@ -79,6 +79,31 @@ namespace Games.Tests
 		}
 
 		[Fact]
+		public void SoundsWithAutoplayOffWaitToBeStarted()
+		{
+			Build();
+			Send("Play", "click,0,0,1");
+			Send("Play", "theme,1,0,1");
+			Send("Play", "boom,0,0,1");
+			Engine.Run(0.5f);
+			AudioSource click = Sound("click").Source;
+			Assert.False(click.isPlaying);
+			Assert.Same(Sound("theme").Clip, Sound("theme").Source.clip);
+
+			// Started by its caller, the one-shot plays and is dropped once it ends.
+			click.Play();
+			Assert.True(click.isPlaying);
+			Engine.Run(0.2f);
+			Assert.Null(Sound("click"));
+
+			// One never started still goes on StopAndDelete.
+			Send("StopAndDelete", "boom,0,0.1");
+			Engine.Run(0.2f);
+			Assert.Null(Sound("boom"));
+			Assert.Single(m_Library.GetComponents<AudioSource>());
+		}
+
+		[Fact]
 		public void CSoundPlaysWhenEnabled()
 		{
 			GameObject button = null;
