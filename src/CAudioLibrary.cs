@@ -182,8 +182,8 @@ public class CAudioLibrary : MonoBehaviour
                                 // Volume step per second of timer; the timer counts down, so
                                 // volume runs from InitialValues.x at the start to m_Value.x at
                                 // zero. Example: from 1.0 to 0.2 over 2 s gives 0.4 per second, so
-                                // 1 s left yields 0.6. An InitialTimer of zero divides by zero.
-                                float difference = (modifier.InitialValues.x - modifier.m_Value.x) / modifier.InitialTimer;
+                                // 1 s left yields 0.6. A zero-second fade sets m_Value.x at once.
+                                float difference = modifier.InitialTimer > 0 ? (modifier.InitialValues.x - modifier.m_Value.x) / modifier.InitialTimer : 0.0f;
                                 m_Sounds[i].Source.volume = modifier.m_Value.x + modifier.m_Timer * difference;
                                 break;
 						    // Carries no per-tick action; the work happens when its timer runs out
@@ -195,12 +195,16 @@ public class CAudioLibrary : MonoBehaviour
 					
 					modifier.m_Timer -= Time.deltaTime;
 					
-					// Finished modifiers are disabled and clamped to zero, so their messages fire
-					// once unless the modifier is re-enabled.
+					// Finished modifiers are disabled and clamped to zero, a fade at its target
+					// volume, so their messages fire once unless the modifier is re-enabled.
 					if (modifier.m_Timer <= 0)
 					{
                         modifier.Enabled = false;
                         modifier.m_Timer = 0;
+                        if (modifier.m_Type == _ModifierType.Fade)
+                        {
+                            m_Sounds[i].Source.volume = modifier.m_Value.x;
+                        }
                         Util.ProcessMessages(ref modifier.m_OnModifierFinishMessages);
 
                         // DeleteWhenFinished is a mode, not a flag: 1 stops the source, clears
@@ -354,7 +358,7 @@ public class CAudioLibrary : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the sound but leaves its AudioSource component on the game object.
+    /// Stops the sound and removes its AudioSource component from the game object.
     /// </summary>
     public void Destroy(CSound _sound)
     {
@@ -363,6 +367,7 @@ public class CAudioLibrary : MonoBehaviour
             if (s == _sound)
             {
                 s.Source.Stop();
+                DestroyImmediate(s.Source);
                 m_Sounds.Remove(_sound);
                 break;
             }
@@ -428,7 +433,7 @@ public class CAudioLibrary : MonoBehaviour
 
     /// <summary>
     /// Removes the first sound whose unique or plain name contains args[0], case-insensitive; an
-    /// empty args[0] matches the first sound. The AudioSource component is left on the object.
+    /// empty args[0] matches the first sound. Its AudioSource component is removed with it.
     /// </summary>
     public void Delete(string _arguments)
     {
@@ -440,6 +445,7 @@ public class CAudioLibrary : MonoBehaviour
             if ((m_Sounds[i].UniqueName.IndexOf(args[0], System.StringComparison.CurrentCultureIgnoreCase) != -1) || (m_Sounds[i].Name.IndexOf(args[0], System.StringComparison.CurrentCultureIgnoreCase) != -1))
             {
                 m_Sounds[i].Source.Stop();
+                DestroyImmediate(m_Sounds[i].Source);
                 m_Sounds.RemoveAt(i);
                 break;
             }
@@ -560,9 +566,8 @@ public class CAudioLibrary : MonoBehaviour
 
         if (sound != null)
         {
-            // OriginalVolume already includes a category volume, so that volume is applied twice
-            // here.
-            sound.Source.volume = sound.OriginalVolume * m_GlobalMusicVolume;
+            // OriginalVolume already includes the category volume.
+            sound.Source.volume = sound.OriginalVolume;
         }
     }
 
