@@ -137,9 +137,7 @@ public class CGoogleAds : MonoBehaviour
 			{
 				if(m_BannerDetails.m_AndroidAppID.Length > 0 || m_BannerDetails.m_IOSAppID.Length > 0)
 				{
-					// Only the Android unit id is used even when just the iOS id is filled in, so
-					// an iOS-only setup passes an empty id.
-					string adUnitId = m_BannerDetails.m_AndroidAppID;
+					string adUnitId = PlatformID( m_BannerDetails.m_AndroidAppID, m_BannerDetails.m_IOSAppID );
 
 					Util.Log(this, "[ Initialised Google Banner Ads ]");
 
@@ -207,7 +205,7 @@ public class CGoogleAds : MonoBehaviour
 			{
 				if(m_FullscreenDetails.m_AndroidAppID.Length > 0 || m_FullscreenDetails.m_IOSAppID.Length > 0)
 				{
-					m_InternalFullScreenAppID = m_FullscreenDetails.m_AndroidAppID;
+					m_InternalFullScreenAppID = PlatformID( m_FullscreenDetails.m_AndroidAppID, m_FullscreenDetails.m_IOSAppID );
 					Util.Log(this, "[ Initialised Google Fullscreen Ad ]");
 
 					// The interstitial is not built here; the timer below creates and requests it
@@ -380,7 +378,7 @@ public class CGoogleAds : MonoBehaviour
 		Util.Log(this, "[ Requesting Video Ad ]");
 		if(m_VideoDetails.m_AndroidAppID.Length > 0 || m_VideoDetails.m_IOSAppID.Length > 0)
 		{
-			string adUnitId = m_VideoDetails.m_AndroidAppID;
+			string adUnitId = PlatformID( m_VideoDetails.m_AndroidAppID, m_VideoDetails.m_IOSAppID );
 			
 			// Create an empty ad request.
 			AdRequest request = new AdRequest.Builder().Build();
@@ -393,6 +391,18 @@ public class CGoogleAds : MonoBehaviour
 
 	
 	#region Private Methods
+	/// <summary>
+	/// The ad unit id of the platform the game is built for: the iOS id on iOS, else the Android id.
+	/// </summary>
+	string PlatformID( string _androidID, string _iosID )
+	{
+#if UNITY_IOS
+		return _iosID;
+#else
+		return _androidID;
+#endif
+	}
+
 	#region Banner Callback handlers
 	public void HandleBannerLoaded(object _sender, EventArgs _args)
 	{
@@ -464,6 +474,7 @@ public class CGoogleAds : MonoBehaviour
 	public void HandleRewardBasedVideoClosed(object _sender, EventArgs _args) 
 	{
 		Util.Log(this, "[ Video Closed ]");
+		Util.ProcessMessages( ref m_VideoDetails.m_OnClosedMessages );
 		// Closing always requests the next video, whether or not the reward fired.
 		RequestVideoAd();
 	}
@@ -471,7 +482,7 @@ public class CGoogleAds : MonoBehaviour
 	public void HandleRewardBasedVideoRewarded(object _sender, Reward _args) 
 	{
 		Util.Log(this, "[ Video Watched ]");
-		// Game messages run only on the reward event; m_OnClosedMessages is not run anywhere here.
+		// The watched messages run only on the reward event; the closed messages run on every close.
 		Util.ProcessMessages( ref m_VideoDetails.m_OnWatchedMessages );
 	}
 	

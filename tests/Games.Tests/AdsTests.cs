@@ -44,9 +44,12 @@ namespace Games.Tests
 		{
 			GameObject reward = Make("Reward");
 			reward.SetActive(false);
+			GameObject closed = Make("Closed");
+			closed.SetActive(false);
 			CGoogleAds.CVideoDetails video = new CGoogleAds.CVideoDetails();
 			video.m_AndroidAppID = "video";
 			video.m_OnWatchedMessages.Add(Message(reward.AddComponent<CBaseUIComponent>(), string.Empty, string.Empty, _ObjectFunction.Enable));
+			video.m_OnClosedMessages.Add(Message(closed.AddComponent<CBaseUIComponent>(), string.Empty, string.Empty, _ObjectFunction.Enable));
 			CGoogleAds ads = Ads("full", _video: video);
 
 			Assert.Equal(1, Logged("[Ad stand-in] banner shown: banner"));
@@ -68,6 +71,7 @@ namespace Games.Tests
 			ads.ShowVideo(string.Empty);
 			Assert.Equal(1, Logged("[Ad stand-in] rewarded video shown: video"));
 			Assert.True(reward.activeSelf);
+			Assert.True(closed.activeSelf);
 
 			ads.EnableAds(false);
 			Assert.Equal(1, Logged("[Ad stand-in] banner hidden: banner"));
@@ -94,7 +98,7 @@ namespace Games.Tests
 		[Fact]
 		public void FailedInterstitialLoadIsRetried()
 		{
-			// Only the iOS id is set, but the Android id is the one used, so the load fails.
+			// Only the iOS id is set; this build is not for iOS, so the empty Android id is used and the load fails.
 			CGoogleAds ads = Ads(string.Empty, "ios-full");
 			Assert.Equal(1, Logged("interstitial failed to load"));
 			Engine.Run(2.1f);
