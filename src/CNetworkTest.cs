@@ -28,7 +28,7 @@ public class CNetworkTest : MonoBehaviour {
 	/// finishes.
 	/// </summary>
 	IEnumerator checkInternetConnection() {
-		WWW www = new WWW(m_URL);
+		using WWW www = new WWW(m_URL);
 		yield return www;
 	
 		if (www.error != null) {

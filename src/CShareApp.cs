@@ -64,8 +64,8 @@ public class CShareApp : MonoBehaviour {
 		}
 		
 		// Using Social Networking or any other application capable of accepting an intent
-		AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
-		AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
+		using AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+		using AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
 		intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 		intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"),_subject);
@@ -74,8 +74,8 @@ public class CShareApp : MonoBehaviour {
 		
 		// Works only on Android; the current Unity activity starts the chooser of apps that accept
 		// the send intent.
-		var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+		using var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		using var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 		currentActivity.Call ("startActivity", intentObject);		
 	}
 }
