@@ -253,7 +253,8 @@ public class CGoogleAds : MonoBehaviour
 	{
 		if (m_Interstitial != null) 
 		{
-			// Only the reference is dropped; handlers on the old instance are not removed.
+			// The old instance is destroyed with its handlers before a new one is built.
+			m_Interstitial.Destroy();
 			m_Interstitial = null;
 		}
 		// Initialize an InterstitialAd.

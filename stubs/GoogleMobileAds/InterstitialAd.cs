@@ -91,5 +91,17 @@ namespace GoogleMobileAds.Api
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// Releases the ad: it is no longer loaded and its handlers are dropped.
+        /// </summary>
+        public void Destroy()
+        {
+            m_Loaded = false;
+            OnAdLoaded = null;
+            OnAdFailedToLoad = null;
+            OnAdOpening = null;
+            OnAdClosed = null;
+        }
     }
 }
