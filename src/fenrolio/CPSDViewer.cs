@@ -177,7 +177,6 @@ namespace fenrolio
             GameObject newParent = null;
             GameObject psdParent = new GameObject();
             psdParent.name = "PSD";
-            psdParent.transform.parent = GameObject.Find("PSD").transform;
             m_PSDRoot = psdParent;
 
             if(m_Parent != null)
@@ -185,13 +184,14 @@ namespace fenrolio
 
             // m_Groups lists each parent path before its children, so each parent already exists
             // when a child is created. The walk stops at the deepest existing segment, and the new
-            // object takes the last segment's name.
+            // object takes the last segment's name; a path that exists to its end adds nothing.
             foreach(String groupName in m_Groups)
             {
                 newParent = psdParent;
                 String[] subgroups = groupName.Split(new char[] { '/' });
+                int j = 0;
 
-                for(int j = 0; j < subgroups.Length; ++ j)
+                for(; j < subgroups.Length; ++ j)
                 {
                     if(newParent.transform.FindChild(subgroups[j]) == null)
                         break;
@@ -199,7 +199,7 @@ namespace fenrolio
                     newParent = newParent.transform.FindChild(subgroups[j]).gameObject;
                 }
                 
-                if(newParent != null)
+                if(newParent != null && j < subgroups.Length)
                 {
                     GameObject child = new GameObject();
                     child.name = subgroups[subgroups.Length - 1];
@@ -382,7 +382,8 @@ namespace fenrolio
                         ReadPSDData(file, node);
 
                         node = Util.GetNode(rootNode, "LayerData");
-                        ReadLayerData(file, node);
+                        if (node != null)
+                            ReadLayerData(file, node);
                     }
                 }
             }
@@ -505,12 +506,11 @@ namespace fenrolio
                         foreach (String name in _psdfile.Groups)
                         {
                             // Builds "ui/menu/" and then trims it to "ui/menu". A layer outside
-                            // any group keeps an empty group, and a path of two characters or
-                            // fewer keeps its trailing slash.
+                            // any group keeps an empty group.
                             item.Group = item.Group + name + '/';
                         }
 
-                        if (item.Group.Length > 2)
+                        if (item.Group.Length > 0)
                         {
                             item.Group = item.Group.Remove(item.Group.Length - 1);
                         }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using fenrolio;
 using UnityEngine;
 using Xunit;
@@ -31,7 +33,11 @@ namespace Games.Tests
 		public void LoadBuildsTheGroupTreeAndLayerList()
 		{
 			CPSDViewer viewer = Build();
-			viewer.LoadPSDData();
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try { viewer.LoadPSDData(); } finally { Console.SetOut(console); }
+			Assert.DoesNotContain("Error", log.ToString());	// the new root is not set as its own parent
 
 			GameObject psd = GameObject.Find("PSD");
 			Assert.Same(viewer.m_Parent.transform, psd.transform.parent);
@@ -65,6 +71,12 @@ namespace Games.Tests
 			viewer.LoadPSDData();
 			Assert.Equal("Art(PSD(ui(menu(hud))))", Tree(viewer.m_Parent.transform));
 			Assert.Equal(1, viewer.m_Parent.transform.childCount);
+
+			// A second file with the same groups makes no second copy of them.
+			viewer.m_PSDData.Add(new CPSDViewer.CPSDDataFile { m_AtlasData = viewer.m_PSDData[0].m_AtlasData });
+			viewer.LoadPSDData();
+			Assert.Equal("Art(PSD(ui(menu(hud))))", Tree(viewer.m_Parent.transform));
+			Assert.Equal(1, GameObject.Find("ui").transform.childCount);
 
 			viewer.m_PSDData[0].m_AtlasData.name = "missing";
 			GameObject.DestroyImmediate(GameObject.Find("PSD"));
