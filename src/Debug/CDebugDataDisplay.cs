@@ -64,7 +64,7 @@ namespace Debug
 							// field.
 							m_DataVariables[i].m_Object = m_DataVariables[i].m_VariableField.GetValue( m_DataVariables[i].m_Component );
 
-							GUI.Label( m_DataVariables[i].m_Rect, m_DataVariables[i].m_Label + " : " + m_DataVariables[i].m_Object.ToString(), m_pStyle );
+							GUI.Label( m_DataVariables[i].m_Rect, m_DataVariables[i].m_Label + " : " + m_DataVariables[i].m_Object, m_pStyle );
 						}
 						else
 						{
@@ -108,10 +108,6 @@ namespace Debug
 				data.m_Rect = _rect;
 				data.m_Component = _component;
 
-				// The entry is listed before its field is found, so a name with no match leaves a
-				// null field that OnGUI dereferences.
-				m_DataVariables.Add( data );
-
 				// Store variable.
 				Type type = _component.GetType();
 				FieldInfo[] fields = type.GetFields( BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public );
@@ -119,10 +115,12 @@ namespace Debug
 				foreach ( FieldInfo field in fields )
 				{
 					// A substring match returns the first public field containing the name, so
-					// "speed" also matches "m_SpeedMultiplier".
+					// "Speed" also matches "m_SpeedMultiplier".
 					if ( field.Name.IndexOf( _variablename ) != -1 )
 					{
 						data.m_VariableField = field;
+						// Listed only once its field is found, so a name with no match adds nothing.
+						m_DataVariables.Add( data );
 						break;
 					}
 				}

@@ -108,6 +108,13 @@ namespace Games.Tests
 			display.m_Enable = true;
 			Engine.Frame();
 			Assert.Equal(new[] { "Stats", "Drag : 25" }, Engine.Labels.Select(l => l.text));
+
+			// A name matching no field adds nothing; a field holding null shows empty; later entries still draw.
+			display.AddData(new Rect(10, 50, 200, 20), "Missing", game, "NoSuchField");
+			display.AddData(new Rect(10, 70, 200, 20), "Clicks", game, "GlobalClickList");
+			display.AddLabel(new Rect(10, 90, 200, 20), "End");
+			Engine.Frame();
+			Assert.Equal(new[] { "Stats", "Drag : 25", "Clicks : ", "End" }, Engine.Labels.Select(l => l.text));
 		}
 	}
 }
