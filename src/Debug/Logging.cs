@@ -31,17 +31,15 @@ namespace Debug
 		public Logging()
 		{
 			m_pInstance = this;
-			if(Game.Instance.m_LogSettings.m_AllowOnScreenLogging)
+			// The lines are made even while on-screen logging is off, so F1 can turn it on later.
+			for(int i = 0; i < m_ScreenDiv; ++i)
 			{
-				for(int i = 0; i < m_ScreenDiv; ++i)
-				{
-					LogLine line = new LogLine();
-					line.m_Rect.Set(0,i*20,800,20);
-					m_pLogs.Add(line);
-				}
-				m_pStyle.fontSize = Game.Instance.m_LogSettings.m_GenericFontSize;
-				m_pStyle.normal.textColor = Game.Instance.m_LogSettings.m_Colour;
+				LogLine line = new LogLine();
+				line.m_Rect.Set(0,i*20,800,20);
+				m_pLogs.Add(line);
 			}
+			m_pStyle.fontSize = Game.Instance.m_LogSettings.m_GenericFontSize;
+			m_pStyle.normal.textColor = Game.Instance.m_LogSettings.m_Colour;
 		}
 
 		/// <summary>
@@ -97,7 +95,12 @@ namespace Debug
 
 			if(Input.GetKey(KeyCode.End))
 			{
-				m_TextOffset = m_LogText.Count - 1;
+				// The last screenful, as Message keeps it while unlocked.
+				m_TextOffset = m_LogText.Count - (int)m_ScreenDiv;
+				if(m_TextOffset < 0)
+				{
+					m_TextOffset = 0;
+				}
 			}
 
 			if(Game.Instance != null)

@@ -49,7 +49,11 @@ namespace Games.Tests
 		public void KeysLockScrollJumpAndHideTheLog()
 		{
 			Scene();
-			Log(0, 45);
+			Key(KeyCode.End);	// on an empty log: the view stays at the top
+			Log(0, 1);
+			Engine.Frame();
+			Assert.Equal(new[] { "Game:DebugMessage:line 0" }, Engine.Labels.Select(l => l.text));
+			Log(1, 45);
 
 			Key(KeyCode.Home);
 			Key(KeyCode.Home);	// inside the 0.32 s guard: ignored, still locked
@@ -69,8 +73,10 @@ namespace Games.Tests
 			Key(KeyCode.PageDown);
 			Assert.Equal("Game:DebugMessage:line 9", First);
 
-			Key(KeyCode.End);
-			Assert.Equal(new[] { "Game:DebugMessage:line 46" }, Engine.Labels.Select(l => l.text));
+			Key(KeyCode.PageUp);
+			Key(KeyCode.PageUp);
+			Key(KeyCode.End);	// the last screenful: lines 9 to 46
+			Assert.Equal(Enumerable.Range(9, 38).Select(n => "Game:DebugMessage:line " + n), Engine.Labels.Select(l => l.text));
 
 			Engine.Run(0.4f);
 			Key(KeyCode.F1);
@@ -78,7 +84,7 @@ namespace Games.Tests
 			Message(m_Game, "DebugMessage", "hidden").Send(null);	// not kept while off
 			Engine.Run(0.4f);
 			Key(KeyCode.F1);
-			Assert.Equal(new[] { "Game:DebugMessage:line 46" }, Engine.Labels.Select(l => l.text));
+			Assert.Equal(Enumerable.Range(9, 38).Select(n => "Game:DebugMessage:line " + n), Engine.Labels.Select(l => l.text));
 		}
 
 		[Fact]
