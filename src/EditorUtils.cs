@@ -27,9 +27,9 @@ public class EditorUtils
 				   methodInfos[j].Name != "OnMouseIsHeld" &&
 				   methodInfos[j].Name != "OnMouseDrag" &&
 				   methodInfos[j].Name != "OnCollision" &&
-				   methodInfos[j].Name != "OnCollissionEnter" &&
+				   methodInfos[j].Name != "OnCollisionEnter" &&
 				   methodInfos[j].Name != "OnCollisionExit" &&
-				   methodInfos[j].Name != "OnControllerCollissionHit" &&
+				   methodInfos[j].Name != "OnControllerColliderHit" &&
 				   methodInfos[j].Name != "OnParticleCollision" &&
 				   methodInfos[j].Name != "OnTriggerEnter" &&
 				   methodInfos[j].Name != "OnTriggerStay" &&
@@ -52,7 +52,11 @@ public class EditorUtils
 			MethodInfo[] inheritenceMethodInfos = (_scriptObject.GetType().BaseType).GetMethods(BindingFlags.Public | BindingFlags.Instance);
 			for(int j = 0; j < inheritenceMethodInfos.Length; ++j)
 			{
-				_outAvailableMethods.Add(inheritenceMethodInfos[j].Name);
+				// The first query already holds the inherited public methods; add none twice.
+				if(!_outAvailableMethods.Contains(inheritenceMethodInfos[j].Name))
+				{
+					_outAvailableMethods.Add(inheritenceMethodInfos[j].Name);
+				}
 			}
 		}
 	}
@@ -70,7 +74,11 @@ public class EditorUtils
 			FieldInfo[] inheritenceFieldInfos = _scriptObject.GetType().BaseType.GetFields(BindingFlags.Public | BindingFlags.Instance);
 			for(int j = 0; j < inheritenceFieldInfos.Length; j++)
 			{
-				_outAvailableFields.Add(inheritenceFieldInfos[j].Name);
+				// The first query already holds the inherited public fields; add none twice.
+				if(!_outAvailableFields.Contains(inheritenceFieldInfos[j].Name))
+				{
+					_outAvailableFields.Add(inheritenceFieldInfos[j].Name);
+				}
 			}
 		}
 	}
