@@ -186,13 +186,13 @@ public class ComponentMessenger : MonoBehaviour
 		{
 			if(m_Enabled)
 			{
-				if(m_Type == _ObjectFunction.Enable)
+				if(m_Type == _ObjectFunction.Enable && m_Script != null)
 				{
 					m_Script.gameObject.SetActive(true);
 				}
 				
 				// destroy it!
-				if(m_Type == _ObjectFunction.Delete)
+				if(m_Type == _ObjectFunction.Delete && m_Script != null)
 				{
 					UnityEngine.Object.Destroy(m_Script.gameObject);
 					return;

@@ -69,6 +69,13 @@ namespace Games.Tests
 			variable.Send(source);
 			Assert.Equal(42, target.m_Value);
 
+			// With no script, Enable and Delete have nothing to act on, and a single shot is still spent.
+			ComponentMessenger.MessageData noScript = Message(null, "Note", "none", _ObjectFunction.Enable);
+			noScript.m_MessageType = _MessageType.Single;
+			noScript.Send(null);
+			Assert.False(noScript.m_Enabled);
+			Message(null, "Note", "none", _ObjectFunction.Delete).Send(null);
+
 			Message(target, "Note", "gone", _ObjectFunction.Delete).Send(null);
 			Assert.True(target != null);
 			Engine.Frame();
