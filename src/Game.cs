@@ -447,15 +447,16 @@ public class Game : MonoBehaviour
 									isHit	= true;
 								}                   		
 							}
-							// We need to check if we've hit a wall, and this collider is different from the last
+							// We need to check if we've hit a wall, and this collider is different from the last.
+							// The wall's hit is handed out only when no object on layers 12-13 was picked.
 							RaycastHit wallhit;
 							if( Physics.Raycast( ray, out wallhit, 1000.0f, 256 ) )
 							{                   
 								if( wallhit.collider != null )
 								{
+									hit		= isHit ? hit : wallhit;
 									isHit	= true;
-									hit		= wallhit;
-									m_LastCollisionPoint = hit.point;
+									m_LastCollisionPoint = wallhit.point;
 								}                   		
 							}
 							

@@ -131,15 +131,20 @@ namespace Games.Tests
 			camera3D.transform.position = new Vector3(0, 0, -10);
 			m_Game.m_Camera3DComponent = camera3D;
 			m_Game.m_Process3DClicks.Add(m_Recorder.gameObject);
-			GameObject box = Make("Box", m_Root);
-			box.transform.position = new Vector3(0, 0, 20);
-			box.layer = _layer;
-			Mesh mesh = new Mesh();
-			mesh.vertices = new[] { new Vector3(-50, -50, -5), new Vector3(50, 50, 5) };
-			mesh.RecalculateBounds();
-			box.AddComponent<MeshFilter>().sharedMesh = mesh;
-			box.AddComponent<MeshRenderer>();
-			box.AddComponent<BoxCollider>();
+			GameObject Box(string _name, float _z, int _boxLayer)
+			{
+				GameObject go = Make(_name, m_Root);
+				go.transform.position = new Vector3(0, 0, _z);
+				go.layer = _boxLayer;
+				Mesh mesh = new Mesh();
+				mesh.vertices = new[] { new Vector3(-50, -50, -5), new Vector3(50, 50, 5) };
+				mesh.RecalculateBounds();
+				go.AddComponent<MeshFilter>().sharedMesh = mesh;
+				go.AddComponent<MeshRenderer>();
+				go.AddComponent<BoxCollider>();
+				return go;
+			}
+			GameObject box = Box("Box", 20, _layer);
 			CSpriteQuad blocker = Sprite("Blocker", "btn", new Vector3(200, 0, 0));
 			blocker.m_ButtonData.m_ButtonType = _ButtonType.UIBlocker;
 			m_Game.m_UIData.m_UIBlockers.Add(blocker);
@@ -154,6 +159,13 @@ namespace Games.Tests
 			Tap(-200, 0);
 			Assert.Single(m_Recorder.m_Hits);
 			Assert.Equal(new[] { "Button" }, m_Recorder.m_Clicks);
+
+			// A wall (layer 8) behind the box gives the collision point but leaves the box as the hit.
+			Box("Wall", 40, 8);
+			Tap(0, 0);
+			Assert.Equal(2, m_Recorder.m_Hits.Count);
+			Assert.Same(box.GetComponent<Collider>(), m_Recorder.m_Hits[1].collider);
+			Near(new Vector3(0, 0, _layer == 8 ? 15 : 35), m_Game.LastCollisionPoint);
 		}
 
 		[Fact]
