@@ -217,6 +217,7 @@ public class CSwiper : MonoBehaviour
 		{
 			m_StartPosition.x = 0.0f;
 			m_CurrentPosition.x = 0.0f;
+			m_PreviousPosition.x = 0.0f;
 			m_Direction.x = 0.0f;
 		}
 		
@@ -224,6 +225,7 @@ public class CSwiper : MonoBehaviour
 		{
 			m_StartPosition.y = 0.0f;
 			m_CurrentPosition.y = 0.0f;
+			m_PreviousPosition.y = 0.0f;
 			m_Direction.y = 0.0f;
 		}
 		
@@ -231,6 +233,7 @@ public class CSwiper : MonoBehaviour
 		{
 			m_StartPosition.z = 0.0f;
 			m_CurrentPosition.z = 0.0f;
+			m_PreviousPosition.z = 0.0f;
 			m_Direction.z = 0.0f;
 		}
 		

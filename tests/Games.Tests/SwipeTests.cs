@@ -57,6 +57,22 @@ namespace Games.Tests
 			Near(new Vector3(-640, -400, 5), m_Map.transform.position);
 		}
 
+		[Fact]
+		public void ALockedAxisAddsNothingFromTheFirstMoveAway()
+		{
+			Build();
+			m_Swiper.m_LockX = true;
+			Finger(TouchPhase.Began, 100, 0);
+			Finger(TouchPhase.Stationary, 100, 0);
+			Finger(TouchPhase.Moved, 100, 10);
+			Near(new Vector3(0, 1, 0), m_Swiper.m_Direction);
+			Finger(TouchPhase.Ended, 100, 10);
+			Engine.Frames(40);
+			// The glide runs its full length along y, as the same move from x 0 would.
+			Assert.Equal(1, m_Releases);
+			Assert.InRange(m_Map.transform.position.y, -863.4f, -863.2f);
+		}
+
 		[Theory]
 		[InlineData(true, false, "1", -1000, -940)]
 		[InlineData(false, true, "1", -880, -1000)]
