@@ -22,7 +22,7 @@ public class CBallStatsData : MonoBehaviour
 		// Determine ball sprite.
 		if ( _ballId >= 0 && _ballId < 11 )
 		{
-			m_Ball.UpdateResource( "large_large_ball.png" );
+			m_Ball.UpdateResource( "large_white_ball.png" );
 		}
 		else if ( _ballId >= 10 && _ballId < 21 )
 		{

@@ -254,7 +254,7 @@ namespace Games.Tests
 			Engine.Frames(6);
 
 			int[] ids = { 10, 11, 42, 90, 91, 99 };
-			string[] balls = { "large", "cyan", "yellow", "grey", "black", "black" };
+			string[] balls = { "white", "cyan", "yellow", "grey", "black", "black" };
 			for (int i = 0; i < ids.Length; ++i)
 			{
 				stats.UpdateGraphics(ids[i]);
