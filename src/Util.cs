@@ -8,7 +8,7 @@ using fenrolio;
 using System.Globalization;
 
 /// <summary>
-/// Static helpers only; every member is static and no state is kept.
+/// Static helpers only; every member is static, and the only state kept is one random generator.
 /// </summary>
 public class Util
 {
@@ -491,6 +491,12 @@ public class Util
         return false;
     }
 
+    /// <summary>
+    /// One generator shared by RandomRange and ShuffleList: generators made in quick succession
+    /// can share a clock seed and give the same numbers.
+    /// </summary>
+    private static System.Random m_Random = new System.Random();
+
     /**
    * Generate Random Int Number between Range
    */
@@ -498,7 +504,7 @@ public class Util
     {
         // The upper bound is exclusive: RandomRange(1, 6) gives 1 to 5. _min greater than _max
         // throws.
-        System.Random random = new System.Random();
+        System.Random random = m_Random;
         return random.Next(_min, _max);
     }
 
@@ -513,7 +519,7 @@ public class Util
         // The list must not be empty, since _list[0] is read first.
         T temp = _list[0];
 
-        System.Random r = new System.Random();
+        System.Random r = m_Random;
 
         // Swaps in place and returns the same list. Only swaps of two different slots count toward
         // _amount; the do-while makes at least one attempt even when _amount is zero or less. A
