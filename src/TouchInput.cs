@@ -74,8 +74,10 @@ public class TouchInput
 		}
 		catch
 		{
-			// touchcheck stays null if the failure happens before a slot is looked up.
-			touchcheck.m_bError = true;
+			// touchcheck stays null if the failure happens before a slot is looked up, so there is
+			// no slot to flag.
+			if (touchcheck != null)
+				touchcheck.m_bError = true;
 			return;
 		}
 
