@@ -466,8 +466,11 @@ public class Game : MonoBehaviour
 								for( int i = 0; i < process3DClickCount; ++i )
 								{
 									// SendMessage without DontRequireReceiver logs an error for
-									// targets without ProcessClicks; a null entry throws.
-									m_Process3DClicks[i].SendMessage("ProcessClicks", hit );
+									// targets without ProcessClicks; a null entry is skipped.
+									if( m_Process3DClicks[i] != null )
+									{
+										m_Process3DClicks[i].SendMessage("ProcessClicks", hit );
+									}
 								}
 							}
 						}
@@ -582,10 +585,8 @@ public class Game : MonoBehaviour
 				int iExtraCamerasCount = m_Extra2DCameras.Count;
 				for( int i = 0; i < iExtraCamerasCount; ++i )
 				{
-					// The scale applies twice for extra cameras, once via the main size and again
-					// here.
-					m_Extra2DCameras[i].orthographicSize = Instance.m_Camera2DComponent.orthographicSize *
-																		 m_UIData.m_OrthoSizeScale;
+					// The main size already holds the scale, so extra cameras match the main camera.
+					m_Extra2DCameras[i].orthographicSize = Instance.m_Camera2DComponent.orthographicSize;
 				}
 				
 			
