@@ -230,7 +230,7 @@ public class ComponentMessenger : MonoBehaviour
 		/// </summary>
 		public void SendWithArguments(string _arguments)
 		{
-			if(m_Enabled)
+			if(m_Enabled && m_Script != null)
 			{
 				if(m_Type == _ObjectFunction.Enable)
 				{
@@ -240,6 +240,11 @@ public class ComponentMessenger : MonoBehaviour
 				if(m_Type == _ObjectFunction.Disable)
 				{
 					m_Script.gameObject.SetActive(false);
+				}
+
+				if(m_MessageType == _MessageType.Single)
+				{
+					m_Enabled = false;
 				}
 			}
 		}
