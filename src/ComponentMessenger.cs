@@ -186,13 +186,13 @@ public class ComponentMessenger : MonoBehaviour
 		{
 			if(m_Enabled)
 			{
-				if(m_Type == _ObjectFunction.Enable)
+				if(m_Type == _ObjectFunction.Enable && m_Script != null)
 				{
 					m_Script.gameObject.SetActive(true);
 				}
 				
 				// destroy it!
-				if(m_Type == _ObjectFunction.Delete)
+				if(m_Type == _ObjectFunction.Delete && m_Script != null)
 				{
 					UnityEngine.Object.Destroy(m_Script.gameObject);
 					return;
@@ -230,7 +230,7 @@ public class ComponentMessenger : MonoBehaviour
 		/// </summary>
 		public void SendWithArguments(string _arguments)
 		{
-			if(m_Enabled)
+			if(m_Enabled && m_Script != null)
 			{
 				if(m_Type == _ObjectFunction.Enable)
 				{
@@ -240,6 +240,11 @@ public class ComponentMessenger : MonoBehaviour
 				if(m_Type == _ObjectFunction.Disable)
 				{
 					m_Script.gameObject.SetActive(false);
+				}
+
+				if(m_MessageType == _MessageType.Single)
+				{
+					m_Enabled = false;
 				}
 			}
 		}

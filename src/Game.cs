@@ -447,15 +447,16 @@ public class Game : MonoBehaviour
 									isHit	= true;
 								}                   		
 							}
-							// We need to check if we've hit a wall, and this collider is different from the last
+							// We need to check if we've hit a wall, and this collider is different from the last.
+							// The wall's hit is handed out only when no object on layers 12-13 was picked.
 							RaycastHit wallhit;
 							if( Physics.Raycast( ray, out wallhit, 1000.0f, 256 ) )
 							{                   
 								if( wallhit.collider != null )
 								{
+									hit		= isHit ? hit : wallhit;
 									isHit	= true;
-									hit		= wallhit;
-									m_LastCollisionPoint = hit.point;
+									m_LastCollisionPoint = wallhit.point;
 								}                   		
 							}
 							
@@ -465,8 +466,11 @@ public class Game : MonoBehaviour
 								for( int i = 0; i < process3DClickCount; ++i )
 								{
 									// SendMessage without DontRequireReceiver logs an error for
-									// targets without ProcessClicks; a null entry throws.
-									m_Process3DClicks[i].SendMessage("ProcessClicks", hit );
+									// targets without ProcessClicks; a null entry is skipped.
+									if( m_Process3DClicks[i] != null )
+									{
+										m_Process3DClicks[i].SendMessage("ProcessClicks", hit );
+									}
 								}
 							}
 						}
@@ -581,10 +585,8 @@ public class Game : MonoBehaviour
 				int iExtraCamerasCount = m_Extra2DCameras.Count;
 				for( int i = 0; i < iExtraCamerasCount; ++i )
 				{
-					// The scale applies twice for extra cameras, once via the main size and again
-					// here.
-					m_Extra2DCameras[i].orthographicSize = Instance.m_Camera2DComponent.orthographicSize *
-																		 m_UIData.m_OrthoSizeScale;
+					// The main size already holds the scale, so extra cameras match the main camera.
+					m_Extra2DCameras[i].orthographicSize = Instance.m_Camera2DComponent.orthographicSize;
 				}
 				
 			
