@@ -49,7 +49,10 @@ public class CSlider : MonoBehaviour
 			m_PercentageSize.x = 100 / (_widthDiff - m_GraphicPadding.x);
             m_PercentageSize.y = 100 / (_widthDiff - m_GraphicPadding.y);
 			
-			m_OriginalPosition = m_GraphicSlider.transform.position;
+			if (m_GraphicSlider != null)
+			{
+				m_OriginalPosition = m_GraphicSlider.transform.position;
+			}
 			m_InitialiseCounter--;
 		}
 	}
@@ -63,7 +66,8 @@ public class CSlider : MonoBehaviour
 		// Always reads the first converted touch position, so the argument is ignored.
 		_pos = CGame_Controller.Instance.m_ConvertedPos[0];
 		
-		Vector2 _offsetValue = m_ClickableGraphic.m_InternalQuadData.m_OriginalSize;
+		// The graphic's scaled size, as the bounds use, so the value matches the handle.
+		Vector2 _offsetValue = m_CalculatedOffset;
 		_offsetValue.x += m_GraphicPadding.x * 2;
 		_offsetValue /= 2;
 		Vector3 _objectPosition = m_ClickableGraphic.m_InternalQuadData.m_GameObject.transform.position;

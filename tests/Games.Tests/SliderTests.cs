@@ -39,6 +39,38 @@ namespace Games.Tests
 			Assert.Equal("75", slider.m_Label.m_DefaultText);
 		}
 
+		[Fact]
+		public void AScaledBarMapsItsWholeWidthAndTheHandleIsOptional()
+		{
+			// Scaled twice, this bar spans x -400 to 0.
+			CSlider scaled = Build();
+			scaled.m_ClickableGraphic.m_Transforms.m_ScaleOverride = 2;
+			// This one, over the same span as Build's, has no handle.
+			GameObject go = Make("Bare", m_Root);
+			CSlider bare = go.AddComponent<CSlider>();
+			bare.m_ClickableGraphic = Sprite("BareBar", go, "bar", new Vector3(-200, 50, 0));
+			bare.m_Label = Label("BareValue", go, "0");
+			m_ClickList.Add(go);
+			// The engine logs what a frame throws; no frame may throw.
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.IO.TextWriter console = System.Console.Out;
+			System.Console.SetOut(log);
+			try
+			{
+				Activate();
+				Finger(TouchPhase.Began, -250, 50);
+			}
+			finally
+			{
+				System.Console.SetOut(console);
+			}
+			Assert.Equal("", log.ToString());
+			Assert.Equal(37.0f, scaled.m_ActualValue);
+			Assert.Equal(-250, scaled.m_GraphicSlider.transform.position.x, 3);
+			Assert.Equal(25.0f, bare.m_ActualValue);
+			Assert.Equal("25", bare.m_Label.m_DefaultText);
+		}
+
 		[Theory]
 		[InlineData(0, 100, true, -245, 27)]
 		[InlineData(0, 100, false, -245, 27.5f)]
