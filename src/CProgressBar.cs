@@ -138,12 +138,14 @@ public class CProgressBar : MonoBehaviour
 			m_NewWidth = m_BarDivide * Mathf.Max(m_Value, 0.001f);
 			m_NewWidth = Mathf.Clamp(m_NewWidth, 0, m_MaxSize.x);
 			// The bar is anchored at its left edge: with a max width of 200 and a width of 50, the
-			// centre sits at offset -100 + 25 = -75.
-			m_CalculatedStartPosition.x = m_OriginalOffset.x - (m_MaxSize.x / 2);
+			// centre sits at -100 + 25 = -75 from the start position (the original offset plus any
+			// tracked object position).
+			Vector3 _position = m_CalculatedStartPosition;
+			_position.x -= (m_MaxSize.x / 2);
 			
-			m_CalculatedStartPosition.x += (m_NewWidth / 2);
+			_position.x += (m_NewWidth / 2);
 			
-			m_Bar.m_Transforms.m_OffsetPosition = m_CalculatedStartPosition;
+			m_Bar.m_Transforms.m_OffsetPosition = _position;
 			
 			if (m_UpdateCounter <= 0)
 			{

@@ -87,6 +87,16 @@ namespace Games.Tests
 		}
 
 		[Fact]
+		public void TheBarFollowsItsObjectAcrossAndUp()
+		{
+			m_Progress.transform.position = new Vector3(30, 40, 0);
+			Send("Set", "25");
+			Near(new Vector3(-90 + 25 + 30, 5 + 40, 0), m_Bar.m_Transforms.m_OffsetPosition);
+			Send("Deduct", "25");
+			Near(new Vector3(-90 + 0.001f + 30, 5 + 40, 0), m_Bar.m_Transforms.m_OffsetPosition);
+		}
+
+		[Fact]
 		public void TheLabelShowsTheValueAndRange()
 		{
 			Send("SetValueAndMinMaxValues", "30,0,60");
