@@ -203,6 +203,7 @@ namespace Graph
 		{
 			m_TimeThroughAnim = 0;
 			m_MaxTime = 0;
+			m_Delete = false;
 			m_pTable.Clear();
 		}
 

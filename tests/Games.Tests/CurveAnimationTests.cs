@@ -209,5 +209,24 @@ namespace Games.Tests
 			Assert.Equal(CLinearGraphComponentUpdate._State.Finished, graph.m_State);
 			Near(new Vector3(3, 3, 3), graph.CalculatedPoint);
 		}
+
+		[Fact]
+		public void ACurveClearedAfterItsEndIsNoLongerMarkedForDeletion()
+		{
+			Graph.CLinear curve = new Graph.CLinear();
+			curve.Loopable = false;
+			curve.Add(Vector4.zero, 0);
+			curve.Add(new Vector4(1, 1, 1, 1), 1);
+			curve.CalculatePercentages();
+			Vector4 value = Vector4.zero;
+			curve.Update(1.5f, ref value);
+			Assert.True(curve.Delete);
+			curve.Clear();
+			curve.Add(Vector4.zero, 0);
+			curve.Add(new Vector4(1, 1, 1, 1), 2);
+			curve.CalculatePercentages();
+			curve.Update(1, ref value);
+			Assert.False(curve.Delete);
+		}
 	}
 }
