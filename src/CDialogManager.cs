@@ -243,14 +243,12 @@ public class CDialogManager : MonoBehaviour {
 				CheckPlayerPrefSettings();
 				
 				// The first comma item is the dialog name; only the first allowed match is opened,
-				// and the loop breaks after it.
+				// and the loop breaks after it. The open messages follow only when one opened.
 				string[] _arguments = m_InternalShowDialogArguments.Split(',');
-				bool _showtimer = true;
+				bool _showtimer = false;
 				
 				for (int i=0; i<m_DialogData.Count; i++) {
 					if (m_DialogData[i].m_Allowed) {
-						_showtimer = true;
-						
 						if (m_DialogData[i].m_Name.IndexOf(_arguments[0], StringComparison.OrdinalIgnoreCase) != -1) {
 							bool _forceopen = false;
 							
@@ -282,6 +280,7 @@ public class CDialogManager : MonoBehaviour {
 								if (m_DialogData[i].m_AddToDialogList == true) {
 									Util.ProcessMessages(ref m_OnOpenDialogMessages);
 								}
+								_showtimer = true;
 								break;
 							} else {
 								_showtimer = false;
