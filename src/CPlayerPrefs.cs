@@ -53,11 +53,14 @@ public class CPlayerPrefs : MonoBehaviour
 	
 	public void AddData( string _name, string _defaultvalue )
 	{
-		// For an existing key this appends a second entry instead of updating the old one, so
-		// repeated calls duplicate labels.
+		// For an existing key an entry is added only when m_Data has none for it yet, so repeated
+		// calls do not duplicate labels.
 		if ( KeyExists( _name ) )
 		{
-			GetData( _name );
+			if ( !m_Data.Exists( _data => _data.m_ValueLabel == _name ) )
+			{
+				GetData( _name );
+			}
 		}
 		else
 		{

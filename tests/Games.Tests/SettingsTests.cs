@@ -143,7 +143,7 @@ namespace Games.Tests
 			prefs.AddData("name", "bob");
 			prefs.AddData("name", "sue");
 			Assert.Equal("bob", PlayerPrefs.GetString("name"));
-			Assert.Equal(2, prefs.m_Data.FindAll(d => d.m_ValueLabel == "name").Count);
+			Assert.Single(prefs.m_Data.FindAll(d => d.m_ValueLabel == "name"));
 
 			prefs.Delete("name");
 			Assert.False(prefs.KeyExists("name"));
