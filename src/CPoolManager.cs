@@ -46,9 +46,12 @@ public class CPoolManager : MonoBehaviour {
 	}
 
 	void OnEnable() {
+		// The pools are made on the first enable only; enabling again keeps the items made then.
+		if (m_CompletePrefabArray.Count > 0) {
+			return;
+		}
 		for (int i=0; i<m_PrefabPools.Count; i++) {
-			// Runs again on each enable, so disabling and re-enabling adds another full batch to
-			// the pool. A name with no prefab gives null and CreatePoolItems then throws.
+			// A name with no prefab gives null and CreatePoolItems then throws.
 			CreatePoolItems(m_PrefabPools[i].m_Amount, GetPrefabByName(m_PrefabPools[i].m_Name));
 		}
 	}
