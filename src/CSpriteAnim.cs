@@ -65,13 +65,15 @@ public class CSpriteAnim : MonoBehaviour
 
         if (m_ResetOnEnable == true)
         {
-            m_FrameID = 0;
+            // Raised to frame zero at the first frame change.
+            m_FrameID = -1;
         }
     }
     //---------------------------------------------------------------------------------------------
     public void Play(string _arguments)
     {
-        m_FrameID   = 0;
+        // Raised to frame zero at the first frame change.
+        m_FrameID   = -1;
         m_Started   = true;
     }
     //---------------------------------------------------------------------------------------------
@@ -131,8 +133,9 @@ public class CSpriteAnim : MonoBehaviour
             {
                 m_InternalTimer = m_FrameTime;
 
-                // Frame zero is shown first only after one frame time passes, since the index is
-                // raised before drawing.
+                // The index is raised before drawing: after Play or a reset on enable frame zero is
+                // drawn one frame time later; a first start shows the quad's own image until then
+                // and goes on to frame one.
                 m_FrameID++;
 
                 if (m_FrameID >= m_ActualFrameCount)
