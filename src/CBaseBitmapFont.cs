@@ -14,6 +14,10 @@ public class CBaseBitmapFont : MonoBehaviour
 		public int m_Length = 0;
 		public string m_Text = string.Empty;
 		/// <summary>
+		/// Index in the displayed text of the line's first character, which is also its first quad.
+		/// </summary>
+		public int m_Start = 0;
+		/// <summary>
 		/// Horizontal extent in world units, signed by m_Direction.x, used to offset the line for
 		/// centre and right alignment.
 		/// </summary>
@@ -252,7 +256,7 @@ public class CBaseBitmapFont : MonoBehaviour
                 }
                 break;
             case enums._ORIGIN.ScreenPosition:
-                pos = transform.position + m_OffsetPosition;
+                pos = m_OffsetPosition;
                 break;
             case enums._ORIGIN.WorldSpace:
                 pos = m_OffsetPosition;
@@ -488,7 +492,7 @@ public class CBaseBitmapFont : MonoBehaviour
             // m_DefaultText by index.
             nString += m_DefaultText[nStringEnd];
             bool nForceWrap = false;
-            // '|' forces a line break; the character itself stays in the emitted text.
+            // '|' forces a line break; the character itself is left out of the lines.
             if (m_DefaultText[nStringEnd] == '|')
             {
                 nStringStart = nStringEnd + 1;
@@ -551,7 +555,9 @@ public class CBaseBitmapFont : MonoBehaviour
 			
             if (nXCurrentSize <= m_MaxWordWrapWidth || nForceWrap )
             {                
-                if ( (m_MaxWordWrapWidth > 0 && nX >= m_MaxWordWrapWidth) || nForceWrap )
+                // A wrapped line is cut only at a space or after one, so a line holding one word
+                // wider than the wrap is not cut and runs on to its next space.
+                if ( (m_MaxWordWrapWidth > 0 && nX >= m_MaxWordWrapWidth && (m_DefaultText[nStringEnd] == ' ' || nStringStart > nStringLength)) || nForceWrap )
                 {
 
 					// When a break lands mid-word, the cut moves back to just before the last
@@ -565,14 +571,16 @@ public class CBaseBitmapFont : MonoBehaviour
 					{
 						CStringData lData = new CStringData();
 						lData.m_Text = m_DefaultText.Substring(nStringLength, nStringEnd - nStringLength);
+						lData.m_Start = nStringLength;
 						// Leading and trailing single spaces are trimmed so line width measures
-						// visible glyphs only.
-						if ( lData.m_Text[0] == ' ' )
+						// visible glyphs only; a line left empty by two breaks in a row stays empty.
+						if ( lData.m_Text.Length > 0 && lData.m_Text[0] == ' ' )
 						{
 						    lData.m_Text = lData.m_Text.Remove(0, 1);
+						    lData.m_Start++;
  						}
 						
-						if ( lData.m_Text[lData.m_Text.Length-1] == ' ' )
+						if ( lData.m_Text.Length > 0 && lData.m_Text[lData.m_Text.Length-1] == ' ' )
 						{
 						    lData.m_Text = lData.m_Text.Remove(lData.m_Text.Length-1, 1);
  						}
@@ -603,6 +611,7 @@ public class CBaseBitmapFont : MonoBehaviour
         //do the final bit
         CStringData _Data = new CStringData();
         _Data.m_Text = m_DefaultText.Substring(nStringLength, m_DefaultText.Length - nStringLength);
+        _Data.m_Start = nStringLength;
         // Carriage returns and newlines are removed only from the last line; earlier lines keep
         // them.
         _Data.m_Text = _Data.m_Text.Replace("\r", string.Empty);
@@ -653,9 +662,21 @@ public class CBaseBitmapFont : MonoBehaviour
                 nPosition.x -= m_Strings[j].m_PixelWidth;				
 			}
 			
-			// Each line moves down by m_DefaultLetterHeight, which stays -1 unless set, moving
-			// lines up by one unit each.
-			nPosition.y -= j * m_DefaultLetterHeight;
+			// Each line moves down by m_DefaultLetterHeight, or when that is unset (-1) by the
+			// drawn height of the font's first letter, as a space takes the first letter's width.
+			float nLineHeight = m_DefaultLetterHeight;
+			if ( nLineHeight == -1 )
+			{
+				nLineHeight = m_FontData.m_BaseFontData.m_LetterData[0].m_Size.y * m_Scale;
+			}
+			nPosition.y -= j * nLineHeight;
+			
+			// Characters dropped at a line break (the '|' or the space the line wrapped at) keep
+			// their index with a disabled quad, so quad indices stay on character indices.
+			for ( ; nInstanceCurrent < m_Strings[j].m_Start; ++nInstanceCurrent )
+			{
+				m_InternalQuadData.m_Quads[nInstanceCurrent].m_Enabled = false;
+			}
 			
 	        for (int i = 0; i < m_Strings[j].m_Text.Length; i++)
 	        {	        	
@@ -705,8 +726,7 @@ public class CBaseBitmapFont : MonoBehaviour
 					catch { Util.Log(this, "ERROR"); } 
 				}
 				
-				// The quad index advances once per emitted character, so trimmed spaces shift
-				// later characters onto earlier quads.
+				// The quad index advances once per emitted character.
 				++nInstanceCurrent;
 	        }
 		}		

@@ -86,6 +86,13 @@ namespace Games.Tests
 			bars.m_DefaultLetterHeight = 14;
 			CBaseBitmapFont wrapped = Label("AB CA BB AAA ABC CCC");
 			wrapped.m_MaxWordWrapWidth = 100;
+			// Empty lines (a lone space, two bars in a row), a tag after them, the default line height.
+			CBaseBitmapFont blank = Label("A| |B||[#255,0,0#]C");
+			blank.m_UnmodifiedText = blank.m_DefaultText;
+			// Padded, a word wider than the wrap keeps a line of its own.
+			CBaseBitmapFont wide = Label("AB CCCCCCCCCCCCCCC");
+			wide.m_MaxWordWrapWidth = 100;
+			wide.m_Padding = 2;
 			Play(6);
 
 			Assert.Equal(new[] { "AB", "CA" }, bars.Strings.ConvertAll(s => s.m_Text));
@@ -93,6 +100,13 @@ namespace Games.Tests
 			Assert.Equal(new[] { "AB CA BB", "AAA ABC CCC" }, wrapped.Strings.ConvertAll(s => s.m_Text));
 			Assert.Equal(70, wrapped.Strings[0].m_PixelWidth);
 			Assert.Equal(-46, Glyph(wrapped, 6).x);
+			Assert.Equal(new[] { "AB", "CCCCCCCCCCCCCCC" }, wide.Strings.ConvertAll(s => s.m_Text));
+
+			Assert.Equal(new[] { "A", "", "B", "", "C" }, blank.Strings.ConvertAll(s => s.m_Text));
+			// C, the third glyph, sits four lines of 12 down and takes the tag's colour; B does not.
+			Assert.Equal(new Vector3(-3, -54, 0), Glyph(blank, 2));
+			Assert.Equal(Color.white, MeshOf(blank).colors[4]);
+			Assert.Equal(new Color(1, 0, 0, 1), MeshOf(blank).colors[8]);
 		}
 
 		[Fact]
@@ -135,6 +149,7 @@ namespace Games.Tests
 		[InlineData(enums._ORIGIN.TopLeft, -512 + 10, 384 - 20)]
 		[InlineData(enums._ORIGIN.BottomCenter, 10, -384 - 20)]
 		[InlineData(enums._ORIGIN.RightCenter, 512 - 10, 20)]
+		[InlineData(enums._ORIGIN.ScreenPosition, 10, -20)]
 		public void AnchorsPlaceTheLabelOnTheScreenEdges(enums._ORIGIN _anchor, float _x, float _y)
 		{
 			CBaseBitmapFont label = Label("AB", new Vector3(1, 2, 0));
