@@ -95,8 +95,8 @@ namespace fenrolio
             m_Instance = this;
             AtlasLoadData data = new AtlasLoadData();
 
-            // m_ImageData is not cleared here, so calling this directly appends every image again.
-            // LoadAtlasData clears it first.
+            // The images are cleared with the filenames, so an image's ID is its filename's index.
+            m_ImageData.Clear();
             m_Filenames.Clear();
             m_SheetFilename.Clear();
             m_MaterialData.Clear();

@@ -132,6 +132,13 @@ namespace Games.Tests
 			Assert.False(m_Atlas.DoesImageExist("tall"));
 			Assert.Equal(2, m_Atlas.GetImageIDFromFilename("tall.png"));
 			Assert.Equal("ui/ball_red.png", m_Atlas.FindImageViaSheetPosition(new Vector2(94, 30), 0).m_Filename);
+
+			// Another atlas added and loaded as documented: IDs from filenames reach the new images.
+			m_Atlas.AddSheetData((TextAsset)Resources.Load("atlas", typeof(TextAsset)), string.Empty);
+			m_Atlas.LoadSheetData();
+			Assert.Equal(6, m_Atlas.m_ImageData.Count);
+			CImageData tall = m_Atlas.GetImageDataFromID(m_Atlas.GetImageIDFromFilename("tall.png"));
+			Assert.Equal(0, m_Atlas.GetMaterialIDFromImageMaterial(tall.m_SheetData.m_Material));
 		}
 
 		[Theory]
