@@ -186,9 +186,8 @@ void Start() {
 
   #region FixedUpdate
   void FixedUpdate() {
-    // Dereferences m_InternalQuadData before its null test further down, so the component expects
-    // the quad data to exist.
-    if (m_InternalQuadData.m_GameObject != null) {
+    // A quad whose build failed has no quad data and is skipped.
+    if (m_InternalQuadData != null && m_InternalQuadData.m_GameObject != null) {
       if (m_EnableRendering == false) {
         if (m_InternalQuadData.m_GameObject.activeSelf == true) {
           m_InternalQuadData.m_GameObject.SetActive(false);
@@ -274,16 +273,17 @@ void Start() {
         Util.BuildUniqueQuad(ref m_InternalQuadData, m_ColourAndMaterial.m_MaterialOverride, m_Transforms.m_ZOrder, transform.position + m_Transforms.m_OffsetPosition, m_Origin);
       }
 
-      m_InternalQuadData.Anchor = m_Anchor;
+      if (m_InternalQuadData != null) {
+        m_InternalQuadData.Anchor = m_Anchor;
+      }
     }
-
-    // Runs before the null check below, so a failed build throws here rather than logging.
-    m_InternalQuadData.m_MaxValues.m_Alpha = m_ColourAndMaterial.m_MaxAlpha;
 
     if (m_InternalQuadData == null) {
       Util.Log(this, "Cannot Generate Quad!");
       return;
     }
+
+    m_InternalQuadData.m_MaxValues.m_Alpha = m_ColourAndMaterial.m_MaxAlpha;
 
     if (m_InternalQuadData != null && m_InternalQuadData.m_Renderer != null) {
       m_InternalQuadData.m_Renderer.sortingLayerName = m_Misc.m_SortingLayer;
@@ -308,7 +308,8 @@ void Start() {
   public void DeleteObject() {
     if (m_ActualGameObject != null) {
       // Delete all references to it...
-      m_InternalQuadData.Destroy();
+      if (m_InternalQuadData != null)
+        m_InternalQuadData.Destroy();
       DestroyImmediate(m_ActualGameObject);
       m_ActualGameObject = null;
     }

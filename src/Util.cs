@@ -244,9 +244,12 @@ public class Util
         {
             Log(null, "Missing Material");
         }
-
-        // Binds the sheet texture to the material's _MainTex before the quad takes that material.
-        data.m_SheetData.m_Material.SetTexture("_MainTex", data.m_SheetData.m_Texture);
+        else
+        {
+            // Binds the sheet texture to the material's _MainTex before the quad takes that
+            // material.
+            data.m_SheetData.m_Material.SetTexture("_MainTex", data.m_SheetData.m_Texture);
+        }
 
         _quad = new UIQuadObject();
         _quad.AddQuadData();

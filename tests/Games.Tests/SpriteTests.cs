@@ -141,6 +141,24 @@ namespace Games.Tests
 			Assert.Equal(0, m_Atlas.GetMaterialIDFromImageMaterial(tall.m_SheetData.m_Material));
 		}
 
+		[Fact]
+		public void BuildsWithoutImageMaterialOrQuadDataDoNotThrow()
+		{
+			// An image the atlas lacks: the build logs and leaves no quad.
+			CSpriteQuad gone = Sprite("Gone", "missing.png", Vector3.zero);
+			Assert.Null(gone.m_ActualGameObject);
+
+			// A sheet without a material still gives the quad its size.
+			m_Atlas.Get("btn.png", false).m_SheetData.m_Material = null;
+			CSpriteQuad bare = Sprite("Bare", "btn", Vector3.zero);
+			Assert.Equal(new Vector3(64, 32, 0), BoundsOf(bare).size);
+
+			// Quad data lost while its object exists: the next inspector update builds it again.
+			bare.m_InternalQuadData = null;
+			bare.UpdateObjectFromInspector();
+			Assert.Equal(new Vector3(64, 32, 0), BoundsOf(bare).size);
+		}
+
 		[Theory]
 		[InlineData(enums._ORIGIN.TopLeft, enums._ORIGIN.TopLeft, 0, -512 + 32, 384 - 16)]
 		[InlineData(enums._ORIGIN.BottomRight, enums._ORIGIN.Center, 0, 512, -384)]
