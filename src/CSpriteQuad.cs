@@ -126,9 +126,9 @@ void Start() {
         }
         else if (m_ButtonData.m_ButtonType == _ButtonType.Single ||
                  m_ButtonData.m_ButtonType == _ButtonType.DoubleClick) {
-          // When not on release, a single or double click fires only when the touch was up on the
-          // previous frame, so a held touch fires once.
-          if (m_ButtonData.m_OnRelease == false && CGame_Controller.Instance.TouchData(clickedIndex).m_PrevState == CGame_Controller._STATE.Pressing) {
+          // On release a single or double click fires on the release; otherwise only on the first
+          // frame of a press, so a held touch fires once.
+          if (m_ButtonData.m_OnRelease == true || CGame_Controller.Instance.TouchData(clickedIndex).m_PrevState == CGame_Controller._STATE.Pressing) {
             m_ButtonData.Click(_doubleClicked);
           }
         }

@@ -52,12 +52,17 @@ namespace Games.Tests
 		public void TapOnButtonSendsItsMessages()
 		{
 			Button("Play", _ButtonType.Single, new Vector3(100, 50, 0));
+			Button("Up", _ButtonType.Single, new Vector3(-200, 0, 0)).m_ButtonData.m_OnRelease = true;
 			Play(6);
 			Tap(120, 60);
 			Assert.Equal(new[] { "Play" }, m_Recorder.m_Clicks);
 			Tap(300, 300);
 			Tap(100, 80);
 			Assert.Single(m_Recorder.m_Clicks);
+			// A button that clicks on release clicks too.
+			Tap(-200, 0);
+			Tap(-200, 0);
+			Assert.Contains("Up", m_Recorder.m_Clicks);
 		}
 
 		[Theory]
