@@ -243,6 +243,20 @@ public class UIQuadObject
 					m_UV[acount * 4 + i3] = m_Quads[i2].m_SingleUVs[i3];
 				}
 
+				// Padding insets the mesh's copy of the UVs, so the quad's own UVs stay as set and a
+				// rebuild without a UV update does not pad them again.
+				m_UV[acount * 4 + 3].x += m_UVPadding.x;
+				m_UV[acount * 4 + 3].y += m_UVPadding.y;
+
+				m_UV[acount * 4 + 2].x -= m_UVPadding.z;
+				m_UV[acount * 4 + 2].y += m_UVPadding.y;
+
+				m_UV[acount * 4 + 1].x -= m_UVPadding.z;
+				m_UV[acount * 4 + 1].y -= m_UVPadding.w;
+
+				m_UV[acount * 4].x += m_UVPadding.x;
+				m_UV[acount * 4].y -= m_UVPadding.w;
+
 				// Two triangles per quad, (0,1,3) and (1,3,2) relative to i, which advances by
 				// four for each enabled quad.
 				m_Indices[acount * 6] = i;
@@ -741,20 +755,6 @@ public class UIQuadObject
 						m_Quads[i].m_SingleUVs[0].y = 1f;
 					}
 				}
-
-				// Padding insets the UVs after they are set, so it applies whether or not UVs were
-				// refreshed this call and accumulates if they were not.
-				m_Quads[i].m_SingleUVs[3].x += m_UVPadding.x;
-				m_Quads[i].m_SingleUVs[3].y += m_UVPadding.y;
-
-				m_Quads[i].m_SingleUVs[2].x -= m_UVPadding.z;
-				m_Quads[i].m_SingleUVs[2].y += m_UVPadding.y;
-
-				m_Quads[i].m_SingleUVs[1].x -= m_UVPadding.z;
-				m_Quads[i].m_SingleUVs[1].y -= m_UVPadding.w;
-
-				m_Quads[i].m_SingleUVs[0].x += m_UVPadding.x;
-				m_Quads[i].m_SingleUVs[0].y -= m_UVPadding.w;
 
 				m_Quads[i].m_SingleTris[0] = 0;
 				m_Quads[i].m_SingleTris[1] = 1;

@@ -208,6 +208,9 @@ namespace Games.Tests
 			Vector2[] uv = UVs(tall);
 			Near(new Vector3(0.1f, -0.4f, 0), uv[0]);
 			Near(new Vector3(0.7f, -0.8f, 0), uv[2]);
+			// A rebuild that keeps the UVs (Reset) does not pad them again.
+			Message(tall, "Reset").Send(null);
+			Near(new Vector3(0.1f, -0.4f, 0), UVs(tall)[0]);
 		}
 
 		[Fact]
