@@ -79,9 +79,8 @@ public class CFontManager : MonoBehaviour
     {
         foreach (CFontData t in m_Fonts)
         {
-            // Matching is a case-insensitive substring test and returns the first match, so a
-            // short name can pick the wrong font when names overlap.
-            if (t.m_Name.IndexOf(_fontname, System.StringComparison.InvariantCultureIgnoreCase) != -1)
+            // Names match whole, ignoring case, so a short name cannot pick a longer one's font.
+            if (string.Equals(t.m_Name, _fontname, System.StringComparison.InvariantCultureIgnoreCase))
             {
                 return t;
             }
@@ -93,7 +92,7 @@ public class CFontManager : MonoBehaviour
     {
         foreach (CFontData t in m_Fonts)
         {
-            if (t.m_Name.IndexOf(_name, System.StringComparison.InvariantCultureIgnoreCase) != -1)
+            if (string.Equals(t.m_Name, _name, System.StringComparison.InvariantCultureIgnoreCase))
             {
                 return t.m_BaseFontData;
             }
@@ -101,7 +100,7 @@ public class CFontManager : MonoBehaviour
         return null;
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         m_Fonts.Clear();
     }
