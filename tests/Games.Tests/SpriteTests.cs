@@ -132,6 +132,31 @@ namespace Games.Tests
 			Assert.False(m_Atlas.DoesImageExist("tall"));
 			Assert.Equal(2, m_Atlas.GetImageIDFromFilename("tall.png"));
 			Assert.Equal("ui/ball_red.png", m_Atlas.FindImageViaSheetPosition(new Vector2(94, 30), 0).m_Filename);
+
+			// Another atlas added and loaded as documented: IDs from filenames reach the new images.
+			m_Atlas.AddSheetData((TextAsset)Resources.Load("atlas", typeof(TextAsset)), string.Empty);
+			m_Atlas.LoadSheetData();
+			Assert.Equal(6, m_Atlas.m_ImageData.Count);
+			CImageData tall = m_Atlas.GetImageDataFromID(m_Atlas.GetImageIDFromFilename("tall.png"));
+			Assert.Equal(0, m_Atlas.GetMaterialIDFromImageMaterial(tall.m_SheetData.m_Material));
+		}
+
+		[Fact]
+		public void BuildsWithoutImageMaterialOrQuadDataDoNotThrow()
+		{
+			// An image the atlas lacks: the build logs and leaves no quad.
+			CSpriteQuad gone = Sprite("Gone", "missing.png", Vector3.zero);
+			Assert.Null(gone.m_ActualGameObject);
+
+			// A sheet without a material still gives the quad its size.
+			m_Atlas.Get("btn.png", false).m_SheetData.m_Material = null;
+			CSpriteQuad bare = Sprite("Bare", "btn", Vector3.zero);
+			Assert.Equal(new Vector3(64, 32, 0), BoundsOf(bare).size);
+
+			// Quad data lost while its object exists: the next inspector update builds it again.
+			bare.m_InternalQuadData = null;
+			bare.UpdateObjectFromInspector();
+			Assert.Equal(new Vector3(64, 32, 0), BoundsOf(bare).size);
 		}
 
 		[Theory]
@@ -183,6 +208,9 @@ namespace Games.Tests
 			Vector2[] uv = UVs(tall);
 			Near(new Vector3(0.1f, -0.4f, 0), uv[0]);
 			Near(new Vector3(0.7f, -0.8f, 0), uv[2]);
+			// A rebuild that keeps the UVs (Reset) does not pad them again.
+			Message(tall, "Reset").Send(null);
+			Near(new Vector3(0.1f, -0.4f, 0), UVs(tall)[0]);
 		}
 
 		[Fact]
