@@ -52,6 +52,16 @@ namespace Games.Tests
 			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		}
 
+		/// <summary>What _run writes to the console: Debug.Log lines and what a frame throws.</summary>
+		protected static string ConsoleOutput(Action _run)
+		{
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try { _run(); } finally { Console.SetOut(console); }
+			return log.ToString();
+		}
+
 		public void Dispose()
 		{
 			CultureInfo.CurrentCulture = m_Culture;

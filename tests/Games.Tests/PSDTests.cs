@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using fenrolio;
 using UnityEngine;
 using Xunit;
@@ -33,11 +31,7 @@ namespace Games.Tests
 		public void LoadBuildsTheGroupTreeAndLayerList()
 		{
 			CPSDViewer viewer = Build();
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try { viewer.LoadPSDData(); } finally { Console.SetOut(console); }
-			Assert.DoesNotContain("Error", log.ToString());	// the new root is not set as its own parent
+			Assert.DoesNotContain("Error", ConsoleOutput(viewer.LoadPSDData));	// the new root is not set as its own parent
 
 			GameObject psd = GameObject.Find("PSD");
 			Assert.Same(viewer.m_Parent.transform, psd.transform.parent);

@@ -52,19 +52,11 @@ namespace Games.Tests
 			bare.m_Label = Label("BareValue", go, "0");
 			m_ClickList.Add(go);
 			// The engine logs what a frame throws; no frame may throw.
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.IO.TextWriter console = System.Console.Out;
-			System.Console.SetOut(log);
-			try
+			Assert.Equal("", ConsoleOutput(() =>
 			{
 				Activate();
 				Finger(TouchPhase.Began, -250, 50);
-			}
-			finally
-			{
-				System.Console.SetOut(console);
-			}
-			Assert.Equal("", log.ToString());
+			}));
 			Assert.Equal(37.0f, scaled.m_ActualValue);
 			Assert.Equal(-250, scaled.m_GraphicSlider.transform.position.x, 3);
 			Assert.Equal(25.0f, bare.m_ActualValue);
