@@ -423,8 +423,9 @@ public class CGoogleAds : MonoBehaviour
 	
 	public void HandleInterstitialFailedToLoad( object _sender, AdFailedToLoadEventArgs _args)
 	{
-		// Drops the failed ad so isFullscreenLoaded returns false until the retry in two seconds
+		// Destroys the failed ad so isFullscreenLoaded returns false until the retry in two seconds
 		// builds a new one.
+		m_Interstitial.Destroy();
 		m_Interstitial = null;
 		m_RequestAdTimer = 2.0f;
 	}
@@ -441,7 +442,8 @@ public class CGoogleAds : MonoBehaviour
 	
 	public void HandleInterstitialClosed( object _sender, EventArgs _args)
 	{
-		// An interstitial shows once; the next one is built after a two-second delay.
+		// An interstitial shows once, so it is destroyed; the next one is built after a two-second delay.
+		m_Interstitial.Destroy();
 		m_Interstitial = null;
 		m_RequestAdTimer = 2.0f;
 	}

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +56,7 @@ namespace Games.Tests
 
 			Assert.Equal(1, Logged("[Ad stand-in] banner shown: banner"));
 			Assert.True(ads.isFullscreenLoaded());
+			InterstitialAd shown = (InterstitialAd)typeof(CGoogleAds).GetField("m_Interstitial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ads);
 			ads.ShowFullscreen(string.Empty);
 			ads.ShowFullscreen(string.Empty);
 			Assert.Equal(0, Logged("interstitial shown"));
@@ -63,10 +66,13 @@ namespace Games.Tests
 			Assert.Equal("0", PlayerPrefs.GetString("fullscreenCounter"));
 			Assert.False(ads.isFullscreenLoaded());
 
-			// The next one is requested two seconds after one closes.
+			// The next one is requested two seconds after one closes, and the closed one is destroyed: showing it again reaches none of the handlers.
 			Engine.Run(2.1f);
+			shown.LoadAd(null);
+			shown.Show();
+			Assert.True(ads.isFullscreenLoaded());
 			ads.ForceShowFullscreen(string.Empty);
-			Assert.Equal(2, Logged("interstitial shown"));
+			Assert.Equal(3, Logged("interstitial shown"));
 
 			ads.ShowVideo(string.Empty);
 			Assert.Equal(1, Logged("[Ad stand-in] rewarded video shown: video"));
