@@ -57,7 +57,7 @@ public class Game : MonoBehaviour
 	/// </summary>
 	public bool m_Set60FPS									= true;		
 	/// <summary>
-	/// The UI data data.
+	/// The UI data.
 	/// </summary>
 	public CUIData				m_UIData					= new CUIData();
 	/// <summary>
@@ -138,7 +138,7 @@ public class Game : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Gets the 'Debug&' logging component.
+	/// Gets the logging component.
 	/// </summary>
 	/// <value>The logging component.</value>
 	public Debug.Logging Log 
@@ -261,7 +261,7 @@ public class Game : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Debuging functions.
+	/// Logs the arguments.
 	/// </summary>
 	/// <param name="_arguments">Arguments.</param>
 	public void DebugMessage( string _arguments )
@@ -270,7 +270,7 @@ public class Game : MonoBehaviour
 	}
 	
 	#region Unity Update
-		/// <summary>Fixeds the update.</summary>
+		/// <summary>Counts down the double click and disable click timers.</summary>
 		void FixedUpdate()
 		{
 			// We've just been released, so turn off the double click.
@@ -407,8 +407,8 @@ public class Game : MonoBehaviour
 						{
 							m_UIData.m_UIBlockers[i].UIBlockCheck();
 						}
-						// Released is set when in CGame_Controller is updated, and in this his may cause issues with when we update
-						// These items
+						// Released is set when CGame_Controller is updated, and this may cause issues with when we update
+						// these items
 						if( CGame_Controller.Instance.TouchReleased )
 						{						
 							// Compares the setting to 10, not a measured drag distance, so only
@@ -542,9 +542,9 @@ public class Game : MonoBehaviour
 	/// <value>The new size.</value>
 	public float NewSize { get { return m_NewSize; } }
 	/// <summary>
-	/// Gets the size of the actual.
+	/// Gets the actual size.
 	/// </summary>
-	/// <value>The size of the actual.</value>
+	/// <value>The actual size.</value>
 	public float ActualSize { get { return m_ActualSize; } }
 	/// <summary>
 	/// Gets a value indicating whether this <see cref="Game"/> found screen size.
