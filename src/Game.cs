@@ -505,8 +505,7 @@ public class Game : MonoBehaviour
 	public void DisableClickTimer( string _arguments )
 	{
 		// Reads a dotted decimal in any locale; throws on text that is not a number.
-		float timer = float.Parse( _arguments, CultureInfo.InvariantCulture );
-		m_DisableClickTimer = timer;
+		m_DisableClickTimer = float.Parse( _arguments, CultureInfo.InvariantCulture );
 	}
 	
 	/// <summary>
