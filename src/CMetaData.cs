@@ -133,8 +133,8 @@ public class CMetaData : MonoBehaviour
 		string _BallAmountString = string.Empty;
 		// A first run with no node writes 99 zero counts and the default defined amount, then
 		// saves.
-		System.Xml.XmlNode _Note = CXMLStorage.Instance.FindData(0, "drawnnumbers", false);
-		if (_Note == null)
+		System.Xml.XmlNode _node = CXMLStorage.Instance.FindData(0, "drawnnumbers", false);
+		if (_node == null)
 		{
 			CreateNodeAttribute();
 
@@ -148,7 +148,7 @@ public class CMetaData : MonoBehaviour
 
 			_BallAmountString = m_Attribs[0].m_Value;
 		}
-		else if (CXMLStorage.Instance.AttributeExist(_Note, "numbers") == false)
+		else if (CXMLStorage.Instance.AttributeExist(_node, "numbers") == false)
 		{
 			CreateNodeAttribute();
 
