@@ -181,14 +181,14 @@ public class CGame_Controller : MonoBehaviour
 		
 		
 		// Create the Input Systems
-		TouchInput();
-		MouseInput();
+		CreateTouchInput();
+		CreateMouseInput();
 	}
 	
 	/// <summary>
 	/// Create a new touch input system
 	/// </summary>
-	private void TouchInput()
+	private void CreateTouchInput()
 	{
 		// All from call backs/delegates. Set bSwipe to whether out click is related to a 'swipe' or a 'drag'
 		m_pTouchInput = new TouchInput();
@@ -203,7 +203,7 @@ public class CGame_Controller : MonoBehaviour
 	/// <summary>
 	/// Create a new mouse input system
 	/// </summary>
-	private void MouseInput()
+	private void CreateMouseInput()
 	{
 		// All from call backs/delegates. Set bSwipe to whether out click is related to a 'swipe' or a 'drag'
 		m_pMouseInput	= new MouseInput();
