@@ -12,7 +12,7 @@ public class CGame_Controller : MonoBehaviour
 
 	#region Types
 		/// <summary>
-		/// Touch.
+		/// One touch slot.
 		/// </summary>
 		public class CTouch
 		{
@@ -44,7 +44,7 @@ public class CGame_Controller : MonoBehaviour
 		};
 		
 		/// <summary>
-		/// _STATE.
+		/// The state of a touch slot.
 		/// </summary>
 		public enum _STATE
 		{
@@ -105,7 +105,7 @@ public class CGame_Controller : MonoBehaviour
 	} 
 	#region Public Member Functions
 	
-	/// <summary>Pressings the specified touch.</summary>
+	/// <summary>Marks the touch pressing, or swiping if it was already active, at x, y.</summary>
 	/// <param name="touch">Touch.</param>
 	/// <param name="x">The x coordinate.</param>
 	/// <param name="y">The y coordinate.</param>
@@ -140,7 +140,7 @@ public class CGame_Controller : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Releaseds this instance.
+	/// Marks the touch released with its tap count.
 	/// </summary>
 	/// <param name="touch">Touch.</param>
 	/// <param name="tapcount">Tapcount.</param>
@@ -190,7 +190,7 @@ public class CGame_Controller : MonoBehaviour
 	/// </summary>
 	private void CreateTouchInput()
 	{
-		// All from call backs/delegates. Set bSwipe to whether out click is related to a 'swipe' or a 'drag'
+		// All from call backs/delegates. Set allowswipe to whether our click is related to a 'swipe' or a 'drag'
 		m_pTouchInput = new TouchInput();
 		if( m_pTouchInput != null )
 		{
@@ -205,7 +205,7 @@ public class CGame_Controller : MonoBehaviour
 	/// </summary>
 	private void CreateMouseInput()
 	{
-		// All from call backs/delegates. Set bSwipe to whether out click is related to a 'swipe' or a 'drag'
+		// All from call backs/delegates. Set allowswipe to whether our click is related to a 'swipe' or a 'drag'
 		m_pMouseInput	= new MouseInput();
 		if( m_pMouseInput != null )
 		{
@@ -249,7 +249,7 @@ public class CGame_Controller : MonoBehaviour
 			// Update how many clicks we have
 			m_iTouchCount =  HowManyTouches();
 
-			// do housekeeping on each click, so we can grab the right alients etc
+			// do housekeeping on each click, so we can grab the right clients etc
 			foreach(CTouch client in m_BaseTouch)
 			{
 				// PrevState is snapped before the state advances, so it holds this frame's raw
@@ -328,7 +328,7 @@ public class CGame_Controller : MonoBehaviour
 		#endregion
 	#region Touches
 		/// <summary>
-		/// HowMany the touches.
+		/// Counts the touches that are pressing or swiping.
 		/// </summary>
 		/// <returns>How many touches.</returns>
 		public int HowManyTouches()
@@ -353,7 +353,7 @@ public class CGame_Controller : MonoBehaviour
 		/// <summary>
 		/// Let's have a look to see if we have any touches or click activity (mouse or finger)
 		/// </summary>
-		/// <returns><c>true</c> if this instance have we any touches; otherwise, <c>false</c>.</returns>
+		/// <returns><c>true</c> if any touch is pressing or swiping; otherwise, <c>false</c>.</returns>
 		public bool HaveWeAnyTouches()
 		{
 			foreach(CTouch click in m_BaseTouch)
