@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// C user interface data.
+/// Screen and camera sizes of the UI, and its UI blockers.
 /// </summary>
 [System.Serializable]
 public class CUIData
@@ -17,7 +17,7 @@ public class CUIData
 	/// </summary>
 	public int 					m_DesignedScreenHeight		= 0;
 	/// <summary>
-	/// The calculated apect.
+	/// The calculated aspect, height over width.
 	/// </summary>
 	[HideInInspector]
 	public float				m_CalculatedApect			= 0.0f;
@@ -30,11 +30,11 @@ public class CUIData
 	/// </summary>
 	public float				m_CameraHeight				= 0.0f;
 	/// <summary>
-	/// The width of the scaled pixel.
+	/// The camera's width in pixels.
 	/// </summary>
 	public float				m_PixelWidth				= 0.0f;
 	/// <summary>
-	/// The height of the scaled pixel.
+	/// The camera's height in pixels.
 	/// </summary>
 	public float				m_PixelHeight				= 0.0f;
 	/// <summary>
