@@ -7,7 +7,7 @@ public class MouseInput
 	}
 
 	
-	// Events, so we can notify other classes of the an event
+	// Events, so we can notify other classes of an event
 	public event CGame_Controller.PressingDelegate pressDelegate;
 	public event CGame_Controller.ReleasedDelegate releasedDelegate;
 
