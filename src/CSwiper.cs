@@ -56,7 +56,7 @@ public class CSwiper : MonoBehaviour
 			// Runs in FixedUpdate so the glide after release advances at the physics rate.
 			case _DragState.CalcInertia:
 			{
-				m_PreviousPosition = m_CurrentPosition;;
+				m_PreviousPosition = m_CurrentPosition;
 				
 				// First reduce swipe distance based upon time whilst swiping
 				// Cap swipe speed based upon time.
