@@ -158,8 +158,8 @@ public class UIQuadObject
 		// quads; with zero enabled quads all arrays are empty.
 		int _count = 0;
 		int _maxcount = m_Quads.Count;
-		for (int i2 = 0; i2 < _maxcount; i2++) {
-			if (m_Quads[i2].m_Enabled) {
+		for (int q = 0; q < _maxcount; q++) {
+			if (m_Quads[q].m_Enabled) {
 				_count++;
 			}
 		}
@@ -175,9 +175,9 @@ public class UIQuadObject
 
         Vector3 tempSV = Vector3.zero;
 
-        for (int i2 = 0; i2 < _maxcount; i2++)
+        for (int q = 0; q < _maxcount; q++)
         {
-			if (m_Quads[i2].m_Enabled) {
+			if (m_Quads[q].m_Enabled) {
 				// Screen position is measured from the top-left corner while the mesh is centred
 				// on the origin, so half the screen size is subtracted and y is inverted; e.g. on
 				// a 1024x768 design, position (0,0) maps to (-512, 384).
@@ -208,17 +208,17 @@ public class UIQuadObject
 					// Corners are written in the order 1,0,3,2 so they line up with the UV order
 					// set by SetUV and CalcQuadArrays; changing one without the other mirrors the
 					// texture.
-					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[i2].m_SingleVerts[1], rotangle, m_Sin, m_Cos);
-					m_Vertices[acount * 4] = m_TempPos + m_QuadPos + m_Quads[i2].m_Position + tempSV;
+					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[q].m_SingleVerts[1], rotangle, m_Sin, m_Cos);
+					m_Vertices[acount * 4] = m_TempPos + m_QuadPos + m_Quads[q].m_Position + tempSV;
 					
-					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[i2].m_SingleVerts[0], rotangle, m_Sin, m_Cos);
-					m_Vertices[acount * 4 + 1] = m_TempPos + m_QuadPos + m_Quads[i2].m_Position + tempSV;
+					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[q].m_SingleVerts[0], rotangle, m_Sin, m_Cos);
+					m_Vertices[acount * 4 + 1] = m_TempPos + m_QuadPos + m_Quads[q].m_Position + tempSV;
 					
-					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[i2].m_SingleVerts[3], rotangle, m_Sin, m_Cos);
-					m_Vertices[acount * 4 + 2] = m_TempPos + m_QuadPos + m_Quads[i2].m_Position + tempSV;
+					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[q].m_SingleVerts[3], rotangle, m_Sin, m_Cos);
+					m_Vertices[acount * 4 + 2] = m_TempPos + m_QuadPos + m_Quads[q].m_Position + tempSV;
 					
-					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[i2].m_SingleVerts[2], rotangle, m_Sin, m_Cos);
-					m_Vertices[acount * 4 + 3] = m_TempPos + m_QuadPos + m_Quads[i2].m_Position + tempSV;
+					MoveAroundPointWithAngle(ref m_TempPos, m_Quads[q].m_SingleVerts[2], rotangle, m_Sin, m_Cos);
+					m_Vertices[acount * 4 + 3] = m_TempPos + m_QuadPos + m_Quads[q].m_Position + tempSV;
 				} catch (System.Exception e) {
 					if (e != null) {
 						Util.Log(this, "Error Added Vert");
@@ -231,16 +231,16 @@ public class UIQuadObject
 					m_Colours[acount * 4 + 2] = m_Colour;
 					m_Colours[acount * 4 + 3] = m_Colour;
 				} else {
-					m_Colours[acount * 4] = m_ColourOverrideArray[i2]; m_Colours[acount * 4].a = m_Colour.a;
-					m_Colours[acount * 4 + 1] = m_ColourOverrideArray[i2]; m_Colours[acount * 4 + 1].a = m_Colour.a;
-					m_Colours[acount * 4 + 2] = m_ColourOverrideArray[i2]; m_Colours[acount * 4 + 2].a = m_Colour.a;
-					m_Colours[acount * 4 + 3] = m_ColourOverrideArray[i2]; m_Colours[acount * 4 + 3].a = m_Colour.a;
+					m_Colours[acount * 4] = m_ColourOverrideArray[q]; m_Colours[acount * 4].a = m_Colour.a;
+					m_Colours[acount * 4 + 1] = m_ColourOverrideArray[q]; m_Colours[acount * 4 + 1].a = m_Colour.a;
+					m_Colours[acount * 4 + 2] = m_ColourOverrideArray[q]; m_Colours[acount * 4 + 2].a = m_Colour.a;
+					m_Colours[acount * 4 + 3] = m_ColourOverrideArray[q]; m_Colours[acount * 4 + 3].a = m_Colour.a;
 				}
 
 				// Copies as many UVs as the quad holds; a quad with more than four UVs would write
 				// into the next quad's slots.
-				for (int i3 = 0, len = m_Quads[i2].m_SingleUVs.Length; i3 < len; i3++) {
-					m_UV[acount * 4 + i3] = m_Quads[i2].m_SingleUVs[i3];
+				for (int j = 0, len = m_Quads[q].m_SingleUVs.Length; j < len; j++) {
+					m_UV[acount * 4 + j] = m_Quads[q].m_SingleUVs[j];
 				}
 
 				// Padding insets the mesh's copy of the UVs, so the quad's own UVs stay as set and a
