@@ -178,11 +178,11 @@ public class CBaseBitmapFont : MonoBehaviour
     {
         Vector3 pos = Vector3.zero;
 
-        Vector3 m_Centre = new Vector3();
-        m_Centre.x = Game.Instance.m_UIData.m_DesignedScreenWidth / 2f;
-        m_Centre.y = Game.Instance.m_UIData.m_DesignedScreenHeight / 2f;
-        pos.x = m_Centre.x;
-        pos.y = m_Centre.y;
+        Vector3 centre = new Vector3();
+        centre.x = Game.Instance.m_UIData.m_DesignedScreenWidth / 2f;
+        centre.y = Game.Instance.m_UIData.m_DesignedScreenHeight / 2f;
+        pos.x = centre.x;
+        pos.y = centre.y;
 
         switch (m_Anchor)
         {
@@ -206,7 +206,7 @@ public class CBaseBitmapFont : MonoBehaviour
                     // 200 taller than designed gives -100, raising the top anchors by 100 above
                     // the designed top.
                     float nScreenHeightDiff = -(Game.Instance.m_UIData.m_CameraHeight - Game.Instance.m_UIData.m_DesignedScreenHeight) / 2f;
-                    pos.y = m_Centre.y - nScreenHeightDiff;
+                    pos.y = centre.y - nScreenHeightDiff;
                     pos.x += m_OffsetPosition.x;
                     pos.y += m_OffsetPosition.y;
                 }
@@ -215,7 +215,7 @@ public class CBaseBitmapFont : MonoBehaviour
                 {
                     pos.x = -Game.Instance.m_UIData.m_CameraWidth / 2f;
                     float nScreenHeightDiff = -(Game.Instance.m_UIData.m_CameraHeight - Game.Instance.m_UIData.m_DesignedScreenHeight) / 2f;
-                    pos.y = m_Centre.y - nScreenHeightDiff;
+                    pos.y = centre.y - nScreenHeightDiff;
                     pos.x += m_OffsetPosition.x;
                     pos.y += m_OffsetPosition.y;
                 }
@@ -233,7 +233,7 @@ public class CBaseBitmapFont : MonoBehaviour
                     // Same difference with positive sign, so the bottom anchors drop by that
                     // amount below the designed bottom.
                     float nScreenHeightDiff = (Game.Instance.m_UIData.m_CameraHeight - Game.Instance.m_UIData.m_DesignedScreenHeight) / 2f;
-                    pos.y = -(m_Centre.y + nScreenHeightDiff);
+                    pos.y = -(centre.y + nScreenHeightDiff);
                     pos.x += m_OffsetPosition.x;
                     pos.y += m_OffsetPosition.y;
                 }
@@ -242,7 +242,7 @@ public class CBaseBitmapFont : MonoBehaviour
                 {
                     pos.x = Game.Instance.m_UIData.m_CameraWidth / 2f;
                     float nScreenHeightDiff = (Game.Instance.m_UIData.m_CameraHeight - Game.Instance.m_UIData.m_DesignedScreenHeight) / 2f;
-                    pos.y = -(m_Centre.y + nScreenHeightDiff);
+                    pos.y = -(centre.y + nScreenHeightDiff);
                     pos.x += m_OffsetPosition.x;
                     pos.y += m_OffsetPosition.y;
 
