@@ -77,12 +77,12 @@ public class CFontManager : MonoBehaviour
 
     public CFontData Get(string _fontname)
     {
-        foreach (CFontData t in m_Fonts)
+        foreach (CFontData font in m_Fonts)
         {
             // Names match whole, ignoring case, so a short name cannot pick a longer one's font.
-            if (string.Equals(t.m_Name, _fontname, System.StringComparison.InvariantCultureIgnoreCase))
+            if (string.Equals(font.m_Name, _fontname, System.StringComparison.InvariantCultureIgnoreCase))
             {
-                return t;
+                return font;
             }
         }
         return null;
@@ -90,11 +90,11 @@ public class CFontManager : MonoBehaviour
 
     public CBaseFontLibraryData Find(string _name)
     {
-        foreach (CFontData t in m_Fonts)
+        foreach (CFontData font in m_Fonts)
         {
-            if (string.Equals(t.m_Name, _name, System.StringComparison.InvariantCultureIgnoreCase))
+            if (string.Equals(font.m_Name, _name, System.StringComparison.InvariantCultureIgnoreCase))
             {
-                return t.m_BaseFontData;
+                return font.m_BaseFontData;
             }
         }
         return null;
