@@ -648,7 +648,7 @@ public class CBaseBitmapFont : MonoBehaviour
 				
 		for ( int j = 0;j<m_Strings.Count;j++ )
 		{
-			nPosition = (Vector3) nStartPosition;
+			nPosition = nStartPosition;
 
 			if ( m_Alignment == _Alignment.CENTER )
 			{

@@ -167,7 +167,7 @@ public class CLocalization : MonoBehaviour
 		int iSearchedLanguages = m_Languages.Count;
 		for( int i = 0; i < iSearchedLanguages ; ++i )
 		{				
-			if( m_Languages[i].m_ActualLanguageString.ToString().IndexOf( _string, StringComparison.OrdinalIgnoreCase ) != -1 )
+			if( m_Languages[i].m_ActualLanguageString.IndexOf( _string, StringComparison.OrdinalIgnoreCase ) != -1 )
 			{
 				return m_Languages[i];
 			}

@@ -57,7 +57,7 @@ public class CRadiusOffset : MonoBehaviour
     {
         // The radius vector is rotated by the angle about z, e.g. radius (2,0) at 90 degrees gives
         // (0,2), then placed relative to the centre.
-        m_Position                          = Quaternion.Euler(0.0f, 0.0f, m_ActualAngle) * (Vector3)m_Radius;
+        m_Position                          = Quaternion.Euler(0.0f, 0.0f, m_ActualAngle) * m_Radius;
 
         m_Quad.m_Transforms.m_OffsetPosition    = m_RadiusCenter + m_Position;
 
