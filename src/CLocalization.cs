@@ -116,9 +116,9 @@ public class CLocalization : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Languages the code.
+	/// Splits the language's abbreviation into its codes.
 	/// </summary>
-	/// <returns>The code.</returns>
+	/// <returns>The codes.</returns>
 	/// <param name="_language">Language.</param>
 	public string[] LanguagesCode( CLanguages _language )
 	{
@@ -128,9 +128,9 @@ public class CLocalization : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Determines whether the current language is within list the specified _languages.
+	/// Determines whether the current language code is one of the comma-separated codes in _languages.
 	/// </summary>
-	/// <returns><c>true</c> if this instance is current language within list the specified _languages; otherwise, <c>false</c>.</returns>
+	/// <returns><c>true</c> if the code is listed or the list is empty; otherwise, <c>false</c>.</returns>
 	/// <param name="_languages">Language.</param>
 	public bool IsCurrentLanguageWithinList( string _languages )
 	{

@@ -88,7 +88,7 @@ public class CLocalizedStrings : MonoBehaviour
 		m_Instance		= this;
 	}
 	
-	/// <summary>Fixeds the update.</summary>
+	/// <summary>Loads the strings once, on the first fixed update.</summary>
 	void FixedUpdate ()
 	{
 		// Loads once; the flag is set even with no TextAsset so loading is never retried.
@@ -152,7 +152,7 @@ public class CLocalizedStrings : MonoBehaviour
 	/// <summary>
 	/// Get the specified text.
 	/// </summary>
-	/// <returns>The get.</returns>
+	/// <returns>The text in the current language, or "NONE" for an unknown name.</returns>
 	/// <param name="_stringname">String name.</param>
 	public string Get( string _stringname )
 	{

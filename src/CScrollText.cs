@@ -16,7 +16,7 @@ public class CScrollText : MonoBehaviour {
 	private float m_InternalTimer = 0;
 	
 	/// <summary>
-	/// Fixeds the update.
+	/// Moves the text on each time the scroll timer runs out.
 	/// </summary>
 	private void FixedUpdate()
 	{
