@@ -374,8 +374,8 @@ public class UIQuadObject
     public Vector3 Offset { get { return m_Offset; } set { m_Offset = value; m_Dirty = true; } }
 
     /// <summary>
-    /// Changing scale recomputes the rendered size from the original size, so earlier flips stored
-    /// in m_RenderedSize are lost.
+    /// Changing scale recomputes the rendered size from the original size, so a rendered size set
+    /// on its own is lost; flips set both sizes and are kept.
     /// </summary>
     public float GlobalScale { get { return m_GlobalScale; } set { m_Dirty = true; m_GlobalScale = value; m_RenderedSize = m_OriginalSize * m_GlobalScale; } }
 
