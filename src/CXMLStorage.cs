@@ -412,15 +412,15 @@ public class CXMLStorage : MonoBehaviour
 		}
 
 		XmlNode rootNode = m_Groups[_groupId].m_Node;
-		XmlNode node2 = m_Groups[_groupId].m_XMLDocument.CreateNode(XmlNodeType.Element, _name, null);
-		rootNode.AppendChild(node2);
+		XmlNode newNode = m_Groups[_groupId].m_XMLDocument.CreateNode(XmlNodeType.Element, _name, null);
+		rootNode.AppendChild(newNode);
 
 		for(int i = 0; i < _attributes.Count; i++)
 		{
 			CAttributeData itemData = (CAttributeData)_attributes[i];
-			CreateAttribute(_groupId, node2, itemData.m_Label, itemData.m_Value);
+			CreateAttribute(_groupId, newNode, itemData.m_Label, itemData.m_Value);
 		}
-		return node2;
+		return newNode;
 	}
 	
 	public bool AttributeExist(XmlNode _node, string _name)
