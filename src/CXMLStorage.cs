@@ -417,7 +417,7 @@ public class CXMLStorage : MonoBehaviour
 
 		for(int i = 0; i < _attributes.Count; i++)
 		{
-			CAttributeData itemData = (CAttributeData)_attributes[i];
+			CAttributeData itemData = _attributes[i];
 			CreateAttribute(_groupId, newNode, itemData.m_Label, itemData.m_Value);
 		}
 		return newNode;
