@@ -379,7 +379,7 @@ public class CDialogManager : MonoBehaviour {
 	/// clicks are disabled for the same time. A found name with no seconds part throws.
 	/// </summary>
 	public void HideDialog(string _arguments) {
-		string[] _arguments2 = _arguments.ToLower().Split(',');
+		string[] _items = _arguments.ToLower().Split(',');
 		
 		// Process the dialog hide messages and remove this object from the internal dialog list...
 		if (m_OpenDialogList.Count > 0 && m_OpenDialogList[0].InternalTimer <= 0f) {
@@ -391,9 +391,9 @@ public class CDialogManager : MonoBehaviour {
 		}
 		
 		// Should we open another dialog after a few seconds (chaining dialogs together)....
-		m_DialogToOpenNext = Find(_arguments2[0]);
+		m_DialogToOpenNext = Find(_items[0]);
 		if (m_DialogToOpenNext != null) {
-			m_ShowDialogTimer = float.Parse(_arguments2[1], CultureInfo.InvariantCulture);
+			m_ShowDialogTimer = float.Parse(_items[1], CultureInfo.InvariantCulture);
 			// Ignores the open list, so a chained dialog can be queued even when nothing was
 			// closed.
 			Game.Instance.DisableClickTimer(m_ShowDialogTimer.ToString(CultureInfo.InvariantCulture));
