@@ -164,17 +164,17 @@ public class CDialogManager : MonoBehaviour {
 				
 				string[] _arguments = CPlayerPrefs.Instance.GetKeyValue(m_PlayerPrefsName).Split(',');
 				if (_arguments.Length > 0) {
-					int _level = 0;
+					int _valueIndex = 0;
 					for (int i=0; i<m_DialogData.Count; i++) {
 						// Stored values map in order onto the dialogs whose limit is not -1, so
 						// reordering m_DialogData or changing which dialogs are limited moves
 						// saved counts onto other dialogs. The trailing comma leaves an empty last
 						// item, and an empty item stops the mapping from there on.
-						if ((_arguments[_level].Length > 0) && (m_DialogData[i].m_MaxTimesOpened > -1)) {
-							if (_level < _arguments.Length) {
+						if ((_arguments[_valueIndex].Length > 0) && (m_DialogData[i].m_MaxTimesOpened > -1)) {
+							if (_valueIndex < _arguments.Length) {
 								// check for end of array....
-								if (_arguments[_level].Length >= 1) {
-									m_DialogData[i].m_MaxTimesOpened = int.Parse(_arguments[_level]);
+								if (_arguments[_valueIndex].Length >= 1) {
+									m_DialogData[i].m_MaxTimesOpened = int.Parse(_arguments[_valueIndex]);
 								} else {
 									Util.Log(this, "Missing ID within the list");
 								}
@@ -182,8 +182,8 @@ public class CDialogManager : MonoBehaviour {
 							} else {
 								Util.Log(this, "Array to small, we will add afterwards");
 							}
-							m_DialogData[i].m_MaxTimesOpened = int.Parse(_arguments[_level]);
-							_level++;
+							m_DialogData[i].m_MaxTimesOpened = int.Parse(_arguments[_valueIndex]);
+							_valueIndex++;
 							
 						}				
 					}
