@@ -24,8 +24,8 @@ public class CRotateTransformAnimate : MonoBehaviour
     private float                               m_TimerThroughAnim      = 0.0f;
     private bool                                m_AnimStarted           = false;
     private float                               m_InternalTimer         = 0.0f;
-    private Vector3                             m_InternalScale         = Vector3.zero;
-    private Vector3                             m_OriginalScale         = Vector3.zero;
+    private Vector3                             m_InternalRotation      = Vector3.zero;
+    private Vector3                             m_OriginalRotation      = Vector3.zero;
     private bool                                m_Finished              = true;
 
     public List<ComponentMessenger.MessageData> m_OnFinishedAnim        = new List<ComponentMessenger.MessageData>();
@@ -39,9 +39,8 @@ public class CRotateTransformAnimate : MonoBehaviour
             m_Object = gameObject;
         }
 
-        // Holds the starting rotation as Euler angles despite the field name; the curve value is
-        // added to it every tick.
-        m_OriginalScale = m_Object.transform.rotation.eulerAngles;
+        // Holds the starting rotation as Euler angles; the curve value is added to it every tick.
+        m_OriginalRotation = m_Object.transform.rotation.eulerAngles;
 
         m_InternalTimer = m_TimeTillStart;
         
@@ -153,37 +152,37 @@ public class CRotateTransformAnimate : MonoBehaviour
                 m_Finished      = true;
             }
 
-            float animScale = m_Animate.Evaluate(m_TimerThroughAnim) * m_Scale;
+            float animAngle = m_Animate.Evaluate(m_TimerThroughAnim) * m_Scale;
 
             // Axes that are switched off get zero, so they stay at their starting angle.
             if (m_X == true)
             {
-                this.m_InternalScale.x = animScale;
+                this.m_InternalRotation.x = animAngle;
             }
             else
             {
-                this.m_InternalScale.x = 0.0f;
+                this.m_InternalRotation.x = 0.0f;
             }
             if (m_Y == true)
             {
-                this.m_InternalScale.y = animScale;
+                this.m_InternalRotation.y = animAngle;
             }
             else
             {
-                this.m_InternalScale.y = 0.0f;
+                this.m_InternalRotation.y = 0.0f;
             }
             if (m_Z == true)
             {
-                this.m_InternalScale.z = animScale;
+                this.m_InternalRotation.z = animAngle;
             }
             else
             {
-                this.m_InternalScale.z = 0.0f;
+                this.m_InternalRotation.z = 0.0f;
             }
 
-            m_Object.transform.rotation = Quaternion.Euler(m_OriginalScale.x + m_InternalScale.x,
-                                                           m_OriginalScale.y + m_InternalScale.y,
-                                                           m_OriginalScale.z + m_InternalScale.z);
+            m_Object.transform.rotation = Quaternion.Euler(m_OriginalRotation.x + m_InternalRotation.x,
+                                                           m_OriginalRotation.y + m_InternalRotation.y,
+                                                           m_OriginalRotation.z + m_InternalRotation.z);
         }
     }
 }
