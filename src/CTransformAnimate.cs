@@ -64,13 +64,13 @@ public class CTransformAnimate : MonoBehaviour
   void GetMaxTime() {
     for (int nn = 0; nn < m_HorizontalAnimate.keys.Length; ++nn) {
       if (m_HorizontalAnimate[nn].time >= m_MaxHorizontalTime) {
-        m_MaxHorizontalTime = (float)m_HorizontalAnimate[nn].time;
+        m_MaxHorizontalTime = m_HorizontalAnimate[nn].time;
       }
     }
 
     for (int nn = 0; nn < m_VerticalAnimate.keys.Length; ++nn) {
       if (m_VerticalAnimate[nn].time >= m_MaxVerticalTime) {
-        m_MaxVerticalTime = (float)m_VerticalAnimate[nn].time;
+        m_MaxVerticalTime = m_VerticalAnimate[nn].time;
       }
     }
 
