@@ -507,8 +507,7 @@ public class Util
     {
         // The upper bound is exclusive: RandomRange(1, 6) gives 1 to 5. _min greater than _max
         // throws.
-        System.Random random = m_Random;
-        return random.Next(_min, _max);
+        return m_Random.Next(_min, _max);
     }
 
     /**
