@@ -52,8 +52,7 @@ public class CProgressBar : MonoBehaviour
 	public void Deduct(string _arguments)
 	{
 		// Reads a dotted decimal in any locale; throws on text it cannot parse.
-		float _tmp = float.Parse(_arguments, CultureInfo.InvariantCulture);
-		m_Value -= _tmp;
+		m_Value -= float.Parse(_arguments, CultureInfo.InvariantCulture);
 		m_Dirty = true;
 	}
     
@@ -63,8 +62,7 @@ public class CProgressBar : MonoBehaviour
     /// <param name="_arguments">Arguments.</param>
 	public void Add(string _arguments)
 	{
-		float _tmp = float.Parse(_arguments, CultureInfo.InvariantCulture);
-		m_Value += _tmp;
+		m_Value += float.Parse(_arguments, CultureInfo.InvariantCulture);
 		m_Dirty = true;
 	}
     
@@ -74,8 +72,7 @@ public class CProgressBar : MonoBehaviour
     /// <param name="_arguments">Arguments.</param>
 	public void Set(string _arguments)
 	{
-		float _tmp = float.Parse(_arguments, CultureInfo.InvariantCulture);
-		m_Value = _tmp;
+		m_Value = float.Parse(_arguments, CultureInfo.InvariantCulture);
 		m_Dirty = true;
 	}
     
