@@ -155,7 +155,7 @@ public class CProgressBar : MonoBehaviour
 	}
 	
     /// <summary>
-    /// Fixeds the update.
+    /// Sizes the bar once its sprite is built, then redraws it and sends limit messages after a change.
     /// </summary>
 	private void FixedUpdate()
 	{

@@ -35,7 +35,7 @@ public class CSlider : MonoBehaviour
 	private int m_InitialiseCounter = 10;
 	
     /// <summary>
-    /// Fixeds the update.
+    /// Measures the clickable graphic's bounds over the first ten physics frames.
     /// </summary>
 	private void FixedUpdate()
 	{

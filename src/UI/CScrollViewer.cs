@@ -264,7 +264,7 @@ namespace UI
 		}
 		
 		/// <summary>
-		/// Fixeds the update.
+		/// Snaps back while untouched, follows the touch area and sets up the camera in the first frames.
 		/// </summary>
 		private void FixedUpdate()
 		{
@@ -721,9 +721,9 @@ namespace UI
 		}
 		
 		/// <summary>
-		/// Gets the item via I.
+		/// Gets the item with the given ID.
 		/// </summary>
-		/// <returns>The item via I.</returns>
+		/// <returns>The item, or null when no item has that ID.</returns>
 		/// <param name="_id">Identifier.</param>
 		public CScrollViewItem GetItemViaID(int _id)
 		{
