@@ -378,21 +378,21 @@ namespace UI
 		/// <param name="_type">List Item Type.</param>
 		public CScrollViewItem InsertAfter(CScrollViewItem _scrollviewitem, UI._ScrollViewContentType _type)
 		{
-			CScrollViewContentType _Content = null;
+			CScrollViewContentType _content = null;
 			
 			int i;
 			for (i = 0; i < m_ContentTypes.Count; ++i)
 			{
 				if (m_ContentTypes[i].m_Type == _type)
 				{
-					_Content = m_ContentTypes[i];
+					_content = m_ContentTypes[i];
 					break;
 				}
 			}
 			
-			// _type must appear in m_ContentTypes; otherwise _Content stays null and this line
+			// _type must appear in m_ContentTypes; otherwise _content stays null and this line
 			// throws.
-			GameObject _go = GameObject.Instantiate(_Content.m_Object, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject _go = GameObject.Instantiate(_content.m_Object, Vector3.zero, Quaternion.identity) as GameObject;
 			_go.SetActive(true);
 			
 			for (i = 0; i < _go.transform.childCount; ++i)
@@ -428,7 +428,7 @@ namespace UI
 			
 			_go.transform.SetParent(m_ParentItem.transform);
 
-			_scrollView.m_ItemType = _Content;
+			_scrollView.m_ItemType = _content;
 			_scrollView.m_ScrollViewer = this;
 			_scrollView.m_ID = m_AssetID;
 			m_AssetID++;
@@ -441,19 +441,19 @@ namespace UI
 		/// </summary>
 		public CScrollViewItem AddContentItem(UI._ScrollViewContentType _type)
 		{
-			CScrollViewContentType _Content = null;
+			CScrollViewContentType _content = null;
 			
 			int i;
 			for (i = 0; i < m_ContentTypes.Count; ++i)
 			{
 				if (m_ContentTypes[i].m_Type == _type)
 				{
-					_Content = m_ContentTypes[i];
+					_content = m_ContentTypes[i];
 					break;
 				}
 			}
 			
-			GameObject _go = GameObject.Instantiate(_Content.m_Object, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject _go = GameObject.Instantiate(_content.m_Object, Vector3.zero, Quaternion.identity) as GameObject;
 			_go.SetActive(true);
 			
 			for (i = 0; i < _go.transform.childCount; ++i)
@@ -468,7 +468,7 @@ namespace UI
 			m_Items.Add(_go.GetComponent<CScrollViewItem>());
 			_go.transform.SetParent(m_ParentItem.transform);
 			m_Items[m_Items.Count - 1].m_ActualObject = _go;
-			m_Items[m_Items.Count - 1].m_ItemType = _Content;
+			m_Items[m_Items.Count - 1].m_ItemType = _content;
 			m_Items[m_Items.Count - 1].m_ScrollViewer = this;
 			m_Items[m_Items.Count - 1].m_ID = m_AssetID;
 			m_AssetID++;
