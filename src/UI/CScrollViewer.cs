@@ -407,14 +407,14 @@ namespace UI
 			}
 			
 			bool _done = false;
-			CScrollViewItem _scrollView = _go.GetComponent<CScrollViewItem>();
-			_scrollView.m_ActualObject = _go;
+			CScrollViewItem _newItem = _go.GetComponent<CScrollViewItem>();
+			_newItem.m_ActualObject = _go;
 			
 			for (i = 0; i < m_Items.Count; ++i)
 			{
 				if (m_Items[i] == _scrollviewitem)
 				{
-					m_Items.Insert(i + 1, _scrollView);
+					m_Items.Insert(i + 1, _newItem);
 					_done = true;
 					break;
 				}
@@ -423,17 +423,17 @@ namespace UI
 			// When _scrollviewitem is null or not in the list, the new item goes at the end.
 			if (!_done)
 			{
-				m_Items.Add(_scrollView);
+				m_Items.Add(_newItem);
 			}
 			
 			_go.transform.SetParent(m_ParentItem.transform);
 
-			_scrollView.m_ItemType = _content;
-			_scrollView.m_ScrollViewer = this;
-			_scrollView.m_ID = m_AssetID;
+			_newItem.m_ItemType = _content;
+			_newItem.m_ScrollViewer = this;
+			_newItem.m_ID = m_AssetID;
 			m_AssetID++;
 			
-			return _scrollView;
+			return _newItem;
 		}
 		
 		/// <summary>
