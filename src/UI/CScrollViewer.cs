@@ -63,7 +63,7 @@ namespace UI
 		/// Count of FixedUpdate frames during which the touch area is forced active and the camera
 		/// is created if missing, so setup retries for five frames.
 		/// </summary>
-		private int m_HaveWeOffsetTouchArea = 5;
+		private int m_SetupFramesLeft = 5;
 		private int m_AssetID = 0;
 		
 		/// <summary>
@@ -282,9 +282,9 @@ namespace UI
 				transform.position = new Vector3(_bounds.center.x, _origin.y, 0f);
 			}
 			
-			if (m_HaveWeOffsetTouchArea > 0)
+			if (m_SetupFramesLeft > 0)
 			{
-				m_HaveWeOffsetTouchArea--;
+				m_SetupFramesLeft--;
 				m_TouchArea.gameObject.SetActive(true);
 				
 				if (m_InternalCamera == null)
