@@ -90,12 +90,12 @@ namespace Graph
 		/// </summary>
 		public void CalculatePercentages()
 		{
-			double magicNumber = 1.0d/m_MaxTime;
+			double inverseMaxTime = 1.0d/m_MaxTime;
 			
 			for(int i = 0; i < m_pTable.Count; ++i)
 			{
 				Key key = m_pTable[i];
-				key.m_Percent = key.m_Time * magicNumber;
+				key.m_Percent = key.m_Time * inverseMaxTime;
 			}
 		}
 		
@@ -166,13 +166,13 @@ namespace Graph
 		/// </summary>
 		private void CalcFinalValue(ref double percent, ref Key first, ref Key second, ref Vector4 value)
 		{
-	    	float MagicNumber = (float)(1.0 /(second.m_Percent - first.m_Percent));
-		    float Percentage = (float)((percent - first.m_Percent) * MagicNumber);
-			this.m_KeyData.m_Percentage = Percentage;
-		    value.x = Mathf.Lerp(first.m_Data.x, second.m_Data.x, Percentage);
-		    value.y = Mathf.Lerp(first.m_Data.y, second.m_Data.y, Percentage);
-		    value.z = Mathf.Lerp(first.m_Data.z, second.m_Data.z, Percentage);
-		    value.w = Mathf.Lerp(first.m_Data.w, second.m_Data.w, Percentage);
+	    	float inverseSpan = (float)(1.0 /(second.m_Percent - first.m_Percent));
+		    float percentage = (float)((percent - first.m_Percent) * inverseSpan);
+			this.m_KeyData.m_Percentage = percentage;
+		    value.x = Mathf.Lerp(first.m_Data.x, second.m_Data.x, percentage);
+		    value.y = Mathf.Lerp(first.m_Data.y, second.m_Data.y, percentage);
+		    value.z = Mathf.Lerp(first.m_Data.z, second.m_Data.z, percentage);
+		    value.w = Mathf.Lerp(first.m_Data.w, second.m_Data.w, percentage);
 		}
 	
 		public int CurrentKeyID()
