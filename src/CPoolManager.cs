@@ -57,15 +57,15 @@ public class CPoolManager : MonoBehaviour {
 	}
 
 	private int m_ItemCount 		= 0;
-	private float m_Timer		 	= 0;
+	private float m_DeltaTime		= 0;
 	
 	void FixedUpdate() {
-		m_Timer 		= Time.deltaTime;
+		m_DeltaTime 	= Time.deltaTime;
 		m_ItemCount 	= m_CompletePrefabArray.Count;
 		for (int i=0; i<m_ItemCount; i++) {
 			// A timer of 0 means no pending return; expiry deactivates the item and frees it.
 			if (m_CompletePrefabArray[i].m_DisableTimer > 0) {
-				m_CompletePrefabArray[i].m_DisableTimer -= m_Timer;
+				m_CompletePrefabArray[i].m_DisableTimer -= m_DeltaTime;
 				if (m_CompletePrefabArray[i].m_DisableTimer <= 0) {
 					m_CompletePrefabArray[i].m_DisableTimer = 0;
 					m_CompletePrefabArray[i].m_Enabled = false;
