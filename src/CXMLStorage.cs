@@ -169,19 +169,19 @@ public class CXMLStorage : MonoBehaviour
 	/// </summary>
 	public void SaveLoadData(int _groupId)
 	{
-		XmlDocument documentHelper = m_XmlDocument;
-		string groupFileName = m_ActualFilename;
+		XmlDocument document = m_XmlDocument;
+		string fileName = m_ActualFilename;
 		
 		if(_groupId > -1 && m_SplitGroupsIntoFiles)
 		{
-			documentHelper = m_Groups[_groupId].m_XMLDocument;
-			groupFileName = m_Groups[_groupId].m_ActualFilename;
-			m_Groups[_groupId].m_Node = documentHelper.ChildNodes[0];
+			document = m_Groups[_groupId].m_XMLDocument;
+			fileName = m_Groups[_groupId].m_ActualFilename;
+			m_Groups[_groupId].m_Node = document.ChildNodes[0];
 		}
 		
-		if(documentHelper != null)
+		if(document != null)
 		{
-			documentHelper.Save(groupFileName);
+			document.Save(fileName);
 		}
 	}
 	
