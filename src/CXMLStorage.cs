@@ -185,11 +185,11 @@ public class CXMLStorage : MonoBehaviour
 		}
 	}
 	
-	private bool DoesUserAttributeExist(XmlNode _datenode, string _name)
+	private bool DoesUserAttributeExist(XmlNode _node, string _name)
 	{
-		for(int i = 0; i < _datenode.Attributes.Count; i ++)
+		for(int i = 0; i < _node.Attributes.Count; i ++)
 		{
-			if(_datenode.Attributes[i].Name == _name)
+			if(_node.Attributes[i].Name == _name)
 			{
 				return true;
 			}
