@@ -28,7 +28,7 @@ namespace valnotec
         public float m_StartOffset = 0.0f;
         public List<ComponentMessenger.MessageData> m_OnFinishedAnim = new List<ComponentMessenger.MessageData>();
 
-        public Boolean isFinished
+        public Boolean IsFinished
         {
             get
             {
