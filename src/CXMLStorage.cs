@@ -169,27 +169,27 @@ public class CXMLStorage : MonoBehaviour
 	/// </summary>
 	public void SaveLoadData(int _groupId)
 	{
-		XmlDocument documentHelper = m_XmlDocument;
-		string groupFileName = m_ActualFilename;
+		XmlDocument document = m_XmlDocument;
+		string fileName = m_ActualFilename;
 		
 		if(_groupId > -1 && m_SplitGroupsIntoFiles)
 		{
-			documentHelper = m_Groups[_groupId].m_XMLDocument;
-			groupFileName = m_Groups[_groupId].m_ActualFilename;
-			m_Groups[_groupId].m_Node = documentHelper.ChildNodes[0];
+			document = m_Groups[_groupId].m_XMLDocument;
+			fileName = m_Groups[_groupId].m_ActualFilename;
+			m_Groups[_groupId].m_Node = document.ChildNodes[0];
 		}
 		
-		if(documentHelper != null)
+		if(document != null)
 		{
-			documentHelper.Save(groupFileName);
+			document.Save(fileName);
 		}
 	}
 	
-	private bool DoesUserAttributeExist(XmlNode _datenode, string _name)
+	private bool DoesUserAttributeExist(XmlNode _node, string _name)
 	{
-		for(int i = 0; i < _datenode.Attributes.Count; i ++)
+		for(int i = 0; i < _node.Attributes.Count; i ++)
 		{
-			if(_datenode.Attributes[i].Name == _name)
+			if(_node.Attributes[i].Name == _name)
 			{
 				return true;
 			}
@@ -412,15 +412,15 @@ public class CXMLStorage : MonoBehaviour
 		}
 
 		XmlNode rootNode = m_Groups[_groupId].m_Node;
-		XmlNode node2 = m_Groups[_groupId].m_XMLDocument.CreateNode(XmlNodeType.Element, _name, null);
-		rootNode.AppendChild(node2);
+		XmlNode newNode = m_Groups[_groupId].m_XMLDocument.CreateNode(XmlNodeType.Element, _name, null);
+		rootNode.AppendChild(newNode);
 
 		for(int i = 0; i < _attributes.Count; i++)
 		{
-			CAttributeData itemData = (CAttributeData)_attributes[i];
-			CreateAttribute(_groupId, node2, itemData.m_Label, itemData.m_Value);
+			CAttributeData itemData = _attributes[i];
+			CreateAttribute(_groupId, newNode, itemData.m_Label, itemData.m_Value);
 		}
-		return node2;
+		return newNode;
 	}
 	
 	public bool AttributeExist(XmlNode _node, string _name)
