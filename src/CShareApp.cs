@@ -34,9 +34,9 @@ public class CShareApp : MonoBehaviour {
 		
 		CAnalytics.Instance.LogEvent("shareapp", "shareapppressed");
 		
-		string _subject 					= m_DefaultSubject;
-		string _message 					= m_DefaultMessage;
-		string _link 						= m_DefaultLink;
+		string subject 					= m_DefaultSubject;
+		string message 					= m_DefaultMessage;
+		string link 						= m_DefaultLink;
 		
 		List<CLocaleShareData> localeSettings = null;
 		// The last Android entry overrides the defaults; its locale entry matching the current
@@ -44,9 +44,9 @@ public class CShareApp : MonoBehaviour {
 		for (int i=0; i<m_LocaleShareData.Count; i++) {
 			if (m_LocaleShareData[i].m_DeviceType == enums._DeviceType.Android) {
 				localeSettings 	= m_LocaleShareData[i].m_LocaleShareData;
-				_subject 		= m_LocaleShareData[i].subject;
-				_message 		= m_LocaleShareData[i].message;
-				_link 			= m_LocaleShareData[i].link;
+				subject 		= m_LocaleShareData[i].subject;
+				message 		= m_LocaleShareData[i].message;
+				link 			= m_LocaleShareData[i].link;
 			}
 			
 			// Once an Android entry has been found, this also runs on later iterations, repeating
@@ -54,9 +54,9 @@ public class CShareApp : MonoBehaviour {
 			if (localeSettings != null) {
 				for (int j=0; j<localeSettings.Count; j++) {
 					if (localeSettings[j].m_Language.ToString() == CLocalization.Instance.GetCurrentLanguage()) {
-						_subject 		= localeSettings[j].m_Subject;
-						_message 		= localeSettings[j].m_Message;
-						_link 			= localeSettings[j].m_Link;
+						subject 		= localeSettings[j].m_Subject;
+						message 		= localeSettings[j].m_Message;
+						link 			= localeSettings[j].m_Link;
 						break;
 					}
 				}
@@ -68,9 +68,9 @@ public class CShareApp : MonoBehaviour {
 		using AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
 		intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 		intentObject.Call<AndroidJavaObject>("setType", "text/plain");
-		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"),_subject);
+		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"),subject);
 		// Link and message are sent as one text, joined by a space.
-		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"),_message + " " + _link);
+		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"),message + " " + link);
 		
 		// Works only on Android; the current Unity activity starts the chooser of apps that accept
 		// the send intent.
