@@ -39,15 +39,15 @@ public class CSound : MonoBehaviour {
 	}
 	
 	public void PlayAudio() {
-		string _s = m_ResourceName + ",";
+		string arguments = m_ResourceName + ",";
 		
-		if (m_Loop) _s+="1,";
-		else _s+="0,";
+		if (m_Loop) arguments+="1,";
+		else arguments+="0,";
 		
-		if (m_AutoPlay) _s+="1,";
-		else _s+="0,";
+		if (m_AutoPlay) arguments+="1,";
+		else arguments+="0,";
 		
-		_s+= m_Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
-		CAudioLibrary.Instance.Play(_s);
+		arguments+= m_Volume.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		CAudioLibrary.Instance.Play(arguments);
 	}
 }
