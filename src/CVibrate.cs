@@ -146,13 +146,13 @@ public class CVibrate : MonoBehaviour
 					// The pattern is comma-separated milliseconds; any non-numeric part throws.
 					string[] pList = m_Patterns[i].m_Pattern.Split( ',' );
 					
-					long[] temp = new long[pList.Length];
+					long[] pattern = new long[pList.Length];
 					for ( int j = 0 ; j < pList.Length; ++ j )
 					{
-						temp[j] = long.Parse( pList[j] );
+						pattern[j] = long.Parse( pList[j] );
 					}
 					
-					Vibrate( temp, m_Patterns[i].m_Repeat );
+					Vibrate( pattern, m_Patterns[i].m_Repeat );
 					break;	
 				}
 			}
