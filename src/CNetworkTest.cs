@@ -12,7 +12,7 @@ public class CNetworkTest : MonoBehaviour {
 	public bool m_AlwaysConnected		 = false;
 	public string m_URL					 = "http://google.com";	// The address polled for access.
 	
-	public float m_WaitingTime 			= 5f;	// How ofter we test if we are connected or not...
+	public float m_WaitingTime 			= 5f;	// How often we test if we are connected or not...
 	private float m_InternalTimer 		= 0;	
 	
 	public bool DoWeHaveInternetAccess {
@@ -45,7 +45,7 @@ public class CNetworkTest : MonoBehaviour {
 		m_InternalTimer = 1;
 	}
 	
-	// Update is called once per frame
+	// FixedUpdate is called once per physics step
 	public void FixedUpdate () {
 		m_InternalTimer -= Time.deltaTime;
 		if (m_InternalTimer <= 0) {
