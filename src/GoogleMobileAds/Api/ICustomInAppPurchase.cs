@@ -2,11 +2,11 @@ namespace GoogleMobileAds.Api
 {
     public interface ICustomInAppPurchase
     {
+        string ProductId { get; }
+
         /// <summary>
         /// The purchase outcome is reported as a PurchaseResolutionType.
         /// </summary>
-        string ProductId { get; }
-
         void RecordResolution(PurchaseResolutionType resolution);
     }
 }

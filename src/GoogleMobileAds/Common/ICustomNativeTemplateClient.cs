@@ -4,10 +4,10 @@ namespace GoogleMobileAds.Common
 {
     internal interface ICustomNativeTemplateClient
     {
+        string GetTemplateId();
         /// <summary>
         /// Assets are fetched by string key; images come back as raw bytes.
         /// </summary>
-        string GetTemplateId();
         byte[] GetImageByteArray(string key);
         List<string> GetAvailableAssetNames();
         string GetText(string key);
