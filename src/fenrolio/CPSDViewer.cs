@@ -402,10 +402,10 @@ namespace fenrolio
             GameObject child = null;
             GameObject newparent = null;
 
-            foreach(CReparent groups in m_ReparentGroups)
+            foreach(CReparent pair in m_ReparentGroups)
             {
-                child = GameObject.Find(groups.Child);
-                newparent = GameObject.Find(groups.NewParent);
+                child = GameObject.Find(pair.Child);
+                newparent = GameObject.Find(pair.NewParent);
 
                 // A pair is skipped when either name is not found.
                 if(child != null && newparent != null)
